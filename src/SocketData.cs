@@ -1,0 +1,5 @@
+public class SocketData {
+    public int bodySize;
+    public int nowSize;
+    public byte[] bodyData;
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class UIpoint : MonoBehaviour {
+    public Transform RT;
+    public bool isUpdate;
+    Vector3 oldpoint;
+	// Use this for initialization
+	void Start () {
+        if (RT == null)
+        {
+            RT = transform;
+        }
+        oldpoint = RT.localPosition;
+        bit = Screen.width / (Screen.height * 1.0f);
+        if (bit != 1.5f)
+        {
+            RT.localPosition = new Vector3(oldpoint.x * (bit / 1.5f), RT.localPosition.y, 0);
+        }
+    }
+    float bit;
+	// Update is called once per frame
+	void Update () {
+        if (isUpdate)
+        {
+            bit = Screen.width / (Screen.height * 1.0f);
+            if (bit != 1.5f)
+            {
+                RT.localPosition = new Vector3(oldpoint.x * (bit / 1.5f), RT.localPosition.y,0);
+            }
+        }
+    }
+}
