@@ -72,7 +72,7 @@ public class ClientConnect {
 	private void SendCallback(IAsyncResult asyncConnect){
         Socket client = (Socket)asyncConnect.AsyncState;
         try{
-            client.EndConnect(asyncConnect);
+            client.EndSend(asyncConnect);
         }catch (Exception ex){
             UIDebug.LogError(ex.ToString());
         }
@@ -86,7 +86,7 @@ public class ClientConnect {
             clientSocket.BeginReceive(headData, 0, headData.Length, SocketFlags.None, RecvHeader,
                 clientSocket);//--异步接收信息
             UnityToLua.monitor.End(PerfMonitor.FaultID.INFO_LOGIN_CONNECTION_CHECK, "");
-            UnityToLua.CallLua("OnConnected");
+            UnityToLua.connected = true;
 
         }
         catch (Exception ex)

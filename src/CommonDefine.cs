@@ -2,7 +2,7 @@ public delegate void CallbackEvent();
 
 public enum DownloadMode
 {
-    DM_HTTP_Cache = 0,
+    DM_HTTP = 0,
     DM_HTTP_NoCache = 1,
 }
 
@@ -14,13 +14,14 @@ public enum PerfLogLevel
     Perf_Normal = 0,
     Perf_None = 1,
     Perf_All = 2,
+    Perf_Error = 3,
 }
 
 public enum PublishPlatformType
 {
     内网_程序 = 0,
     内网_测试 = 1,
-    外网_亲朋棋牌 = 2,
+    外网_lanbevio = 2,
     priterel = 3,
     冠通_发布 = 4,
     外网_马甲包 = 5,

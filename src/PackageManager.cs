@@ -87,6 +87,17 @@ public class PackageManager : MonoBehaviour
     /// <param name="_obj"></param>
     public static void RecycleObj(GameObject _obj)
     {
-
+        if (_obj == null || oldSave.Contains(_obj))
+        {
+            return;
+        }
+        // Getobj hands out again any pooled object of the same name that is inactive.
+        _obj.SetActive(false);
+        _obj.transform.SetParent(objparent);
+        RectTransform rt = _obj.GetComponent<RectTransform>();
+        if (rt != null && !packobj.Contains(rt))
+        {
+            packobj.Add(rt);
+        }
     }
 }

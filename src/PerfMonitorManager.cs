@@ -5,13 +5,6 @@ using System;
 using LitJson;
 using System.Collections.Generic;
 
-public enum PerfLogLevel
-{
-    Perf_Development = 3,
-    Perf_Release = 4,
-    Perf_Normal = 5,
-}
-
 public class PerfMonitorManager : MonoBehaviour
 {
     public static PerfLogLevel logLevel = PerfLogLevel.Perf_Normal;

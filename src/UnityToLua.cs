@@ -1079,6 +1079,7 @@ public class UnityToLua : MonoBehaviour
     //设置LOG保存路径
     public static void SetLogSavePath(string strPath)
     {
+        LogSystem.SetSavePath(strPath);
     }
 
     //增加监控

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Specialized;
 using PlatformSupport.Collections.ObjectModel;
 namespace PlatformSupport.Collections.Specialized
 {

@@ -1,0 +1,24 @@
+using System;
+using UnityEngine;
+using LuaInterface;
+
+//ToLua生成的绑定：Lua中用到的C#类，以类名作为Lua全局变量
+public static class LuaBinder
+{
+    static Type[] types = new Type[]
+    {
+        typeof(UnityToLua), typeof(PackageManager), typeof(BuYuLuaProtol), typeof(TestProtol), typeof(LuaByteBuffer),
+        typeof(SocketSend), typeof(LogSystem), typeof(SoundControl), typeof(UIDebug),
+        typeof(GameObject), typeof(Transform), typeof(RectTransform), typeof(Vector3), typeof(Quaternion),
+        typeof(Time), typeof(Application), typeof(Debug), typeof(PlayerPrefs), typeof(KeyCode), typeof(WWW),
+        typeof(Input), typeof(Screen), typeof(Resources),
+    };
+
+    public static void Bind(LuaState L)
+    {
+        foreach (Type t in types)
+        {
+            L[t.Name] = t;
+        }
+    }
+}

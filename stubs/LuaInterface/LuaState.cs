@@ -1,0 +1,183 @@
+// Stand-in for ToLua's LuaState and LuaFunction: one Lua 5.4 state run by NLua.
+using System;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace LuaInterface
+{
+    public class LuaException : Exception
+    {
+        public LuaException(string message) : base(message)
+        {
+        }
+    }
+
+    public enum LuaGCOptions
+    {
+        LUA_GCSTOP = 0,
+        LUA_GCRESTART = 1,
+        LUA_GCCOLLECT = 2,
+        LUA_GCCOUNT = 3,
+        LUA_GCCOUNTB = 4,
+        LUA_GCSTEP = 5,
+    }
+
+    public class LuaState : IDisposable
+    {
+        public NLua.Lua lua;
+        NLua.LuaFunction setType;
+
+        // Lua's print goes to Unity's log; require also finds modules through LuaFileUtils; a
+        // System.Type stored as a global becomes the class itself (luanet.import_type).
+        const string Prelude = @"
+            local log = __print
+            __print = nil
+            function print(...)
+                local t = table.pack(...)
+                for i = 1, t.n do t[i] = tostring(t[i]) end
+                log(table.concat(t, '\t', 1, t.n))
+            end
+            local read = __readlua
+            __readlua = nil
+            table.insert(package.searchers, 2, function(name)
+                local text, path = read(name)
+                if text == nil then return ""\n\tno file '"" .. path .. ""' in LuaFileUtils"" end
+                return assert(load(text, '@' .. path)), path
+            end)
+            return function(key, assembly, name)
+                luanet.load_assembly(assembly)
+                _G[key] = luanet.import_type(name)
+            end";
+
+        public LuaState()
+        {
+            lua = new NLua.Lua();
+            lua.State.Encoding = Encoding.UTF8;
+            const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
+            lua.RegisterFunction("__print", typeof(LuaState).GetMethod("Print", flags));
+            lua.RegisterFunction("__readlua", typeof(LuaState).GetMethod("ReadModule", flags));
+            setType = (NLua.LuaFunction)lua.DoString(Prelude, "LuaState")[0];
+        }
+
+        static void Print(string text)
+        {
+            Debug.Log(text);
+        }
+
+        // A module name "a.b" is the file "a/b.lua"; a name ending in .lua is a file path already.
+        static string ReadModule(string name, out string path)
+        {
+            path = name.EndsWith(".lua", StringComparison.OrdinalIgnoreCase) ? name : name.Replace('.', '/') + ".lua";
+            byte[] bytes = LuaFileUtils.Instance.ReadFile(path);
+            return bytes == null ? null : Encoding.UTF8.GetString(bytes);
+        }
+
+        public void Start()
+        {
+            // NLua's state is ready once built: the libraries and bindings are already in place.
+        }
+
+        public void OpenLibs(LuaCSFunction open)
+        {
+            int top = lua.State.GetTop();
+            open(lua.State.Handle);
+            lua.State.SetTop(top);
+        }
+
+        public void LuaSetTop(int newTop)
+        {
+            lua.State.SetTop(newTop);
+        }
+
+        public int LuaGC(LuaGCOptions what, int data = 0)
+        {
+            return lua.State.GarbageCollector((KeraLua.LuaGC)what, data);
+        }
+
+        public void DoFile(string fileName)
+        {
+            byte[] bytes = LuaFileUtils.Instance.ReadFile(fileName);
+            if (bytes == null)
+            {
+                throw new LuaException(string.Format("cannot open {0}", fileName));
+            }
+            lua.DoString(bytes, "@" + fileName);
+        }
+
+        public void DoString(string chunk, string chunkName = "LuaState.cs")
+        {
+            lua.DoString(chunk, chunkName);
+        }
+
+        public LuaFunction GetFunction(string name, bool beLogMiss = true)
+        {
+            NLua.LuaFunction func = lua[name] as NLua.LuaFunction;
+            if (func == null)
+            {
+                if (beLogMiss)
+                {
+                    Debug.LogWarning(string.Format("Lua function {0} not exists", name));
+                }
+                return null;
+            }
+            return new LuaFunction(func);
+        }
+
+        public object this[string name]
+        {
+            get
+            {
+                object value = lua[name];
+                return value is NLua.LuaFunction ? new LuaFunction((NLua.LuaFunction)value) : value;
+            }
+            set
+            {
+                Type type = value as Type;
+                if (type != null)
+                {
+                    setType.Call(name, type.Assembly.GetName().Name, type.FullName);
+                }
+                else
+                {
+                    lua[name] = value is LuaFunction ? ((LuaFunction)value).func : value;
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            if (lua != null)
+            {
+                lua.Dispose();
+                lua = null;
+            }
+        }
+
+        public void Close()
+        {
+            Dispose();
+        }
+    }
+
+    public class LuaFunction : IDisposable
+    {
+        public NLua.LuaFunction func;
+
+        public LuaFunction(NLua.LuaFunction func)
+        {
+            this.func = func;
+        }
+
+        // All the values the function returns; numbers come back as long or double.
+        public object[] Call(params object[] args)
+        {
+            return func.Call(args) ?? new object[0];
+        }
+
+        public void Dispose()
+        {
+            func.Dispose();
+        }
+    }
+}
