@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -16,11 +17,11 @@ static class Host
         Application.logMessageReceived += (text, trace, type) => { lock (Log) Log.Add(text); };
     }
 
-    static string FindRoot()
+    static string FindRoot([CallerFilePath] string source = "")
     {
         string dir = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "Assets", "Lua"))) dir = Path.GetDirectoryName(dir);
-        return dir;
+        while (dir != null && !Directory.Exists(Path.Combine(dir, "Assets", "Lua"))) dir = Path.GetDirectoryName(dir);
+        return dir ?? Path.GetDirectoryName(Path.GetDirectoryName(source));
     }
 
     public static void NewScene(RuntimePlatform platform = RuntimePlatform.WindowsEditor)
