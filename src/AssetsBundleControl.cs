@@ -52,7 +52,7 @@ public class AssetsBundleControl : MonoBehaviour {
 	private int myPlatformID = 1;//默认为1 android
 
 	private static string[] web_sg;
-	private static Config[] Cf = 
+	public static Config[] Cf = 
 	{
 		new Config("内网_程序", "https://dev-d.update.example/Downloads/dadishu/", "192.168.7.8", 9999, 117,10000),
 		new Config("内网_测试", "https://test-d.update.example/downloads/dadishu/", "192.168.3.2", 8688, 117,10000),
@@ -62,7 +62,7 @@ public class AssetsBundleControl : MonoBehaviour {
 		new Config("外网_马甲包", "http://d.update.example/download/update/dadishu/", "g1.gameserver.example", 8688, 117,20001)
 	};
 	//与Cf对应
-	private static  string[] updateApp_web={
+	public static  string[] updateApp_web={
 		"http://192.168.1.223:40002/api/",//内网_程序
 		"http://192.168.1.223:40002/api/",//内网_测试
 		"https://syver-api.gameserver.example/api/",	//外网亲朋棋牌

@@ -5,10 +5,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 
-static class Program
+public static class Server
 {
-    static string root;
-
     static int Main(string[] args)
     {
         if (args.Length < 3)
@@ -16,13 +14,28 @@ static class Program
             Console.WriteLine("usage: Server <folder> <httpPort> <tcpPort>");
             return 1;
         }
-        root = Path.GetFullPath(args[0]).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+        Start(args[0], int.Parse(args[1]), int.Parse(args[2]));
+        System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+        return 0;
+    }
+
+    // Serves folder in the background; port 0 takes a free port. Returns the HTTP port.
+    public static int Start(string folder, int httpPort, int tcpPort)
+    {
+        string root = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+        if (httpPort == 0)
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            httpPort = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+        }
         var http = new HttpListener();
-        http.Prefixes.Add("http://127.0.0.1:" + args[1] + "/");
+        http.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
         http.Start();
-        var tcp = new TcpListener(IPAddress.Loopback, int.Parse(args[2]));
+        var tcp = new TcpListener(IPAddress.Loopback, tcpPort);
         tcp.Start();
-        Console.WriteLine("serving " + root + " on http://127.0.0.1:" + args[1] + "/, echo on 127.0.0.1:" + args[2]);
+        Console.WriteLine("serving " + root + " on http://127.0.0.1:" + httpPort + "/, echo on " + tcp.LocalEndpoint);
         Task.Run(async () =>
         {
             while (true)
@@ -31,11 +44,15 @@ static class Program
                 _ = Echo(client);
             }
         });
-        while (true)
+        Task.Run(async () =>
         {
-            HttpListenerContext context = http.GetContext();
-            Task.Run(() => Serve(context));
-        }
+            while (true)
+            {
+                HttpListenerContext context = await http.GetContextAsync();
+                _ = Task.Run(() => Serve(context, root));
+            }
+        });
+        return httpPort;
     }
 
     static async Task Echo(TcpClient client)
@@ -56,7 +73,7 @@ static class Program
         Console.WriteLine("TCP closed");
     }
 
-    static void Serve(HttpListenerContext context)
+    static void Serve(HttpListenerContext context, string root)
     {
         HttpListenerRequest request = context.Request;
         HttpListenerResponse response = context.Response;
