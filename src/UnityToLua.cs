@@ -962,7 +962,7 @@ public class UnityToLua : MonoBehaviour
             WWWBestHttp www = new WWWBestHttp(st.URL);
             UrlProgress.Add(st.URL, new UrlProgInfo(null, www));
             yield return StartCoroutine(www);
-            UrlProgress.Remove(www.url);
+            UrlProgress.Remove(st.URL);
             if (www.isDone && string.IsNullOrEmpty(www.error))
             {
                 //下载成功

@@ -17,6 +17,9 @@ namespace UnityEngine
         static int mainThread = Environment.CurrentManagedThreadId;
         internal static bool OnMainThread { get { return Environment.CurrentManagedThreadId == mainThread; } }
 
+        // Unity's runtime carries the code-page encodings (GB2312 and the like) that scripts get by name.
+        static EngineHost() { System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance); }
+
         public static bool QuitRequested { get { return quit; } }
         internal static void RequestQuit() { quit = true; }
 
