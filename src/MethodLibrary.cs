@@ -92,7 +92,7 @@ public static class MethodLibrary
     }
 
     /// <summary>
-    /// The object SaveData wrote, or null when there is no such file.
+    /// The object SaveData wrote, or null when there is no such file or it cannot be read.
     /// </summary>
     public static object LoadData(string path, string fileName)
     {
@@ -100,7 +100,15 @@ public static class MethodLibrary
         {
             return null;
         }
-        string[] data = File.ReadAllText(path + fileName).Split(new char[] { '\n' }, 2);
-        return JsonSerializer.Deserialize(data[1], Type.GetType(data[0]), jsonOptions);
+        try
+        {
+            string[] data = File.ReadAllText(path + fileName).Split(new char[] { '\n' }, 2);
+            return JsonSerializer.Deserialize(data[1], Type.GetType(data[0], true), jsonOptions);
+        }
+        catch (Exception e)
+        {
+            Debug.LogWarning("LoadData " + path + fileName + ": " + e.Message);
+            return null;
+        }
     }
 }

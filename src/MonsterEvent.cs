@@ -120,6 +120,10 @@ public class MonsterEvent : MonoBehaviour
             {
                 this.transform.localScale = new Vector3(-1, 1, 1);
             }
+            else if (vec.x < 0)
+            {
+                this.transform.localScale = new Vector3(1, 1, 1);
+            }
         }
         targetPosition = point;
         needMove = true;
