@@ -31,6 +31,15 @@ static void record(const char *fmt, ...)
 
 char *InternalLastCall(void) { return copy(last_call); }
 
+/* UnitySendMessage: the engine stand-in hands its function over when it loads this library. */
+static void (*send_message)(const char *object, const char *method, const char *text);
+void InternalSetSendMessage(void (*fn)(const char *, const char *, const char *)) { send_message = fn; }
+static void answer(const char *object, const char *method, const char *text)
+{
+    if (send_message)
+        send_message(object, method, text);
+}
+
 /* Store (PurchaseManager): no product is available and nothing is bought. */
 void InitIAPManager(void) { record("InitIAPManager()"); }
 int IsProductAvailable(void) { record("IsProductAvailable()"); return 0; }
@@ -39,19 +48,32 @@ void BuyProduct(const char *s) { record("BuyProduct(%s)", s); }
 void setOrderid(const char *s) { keep(&order_id, s); record("setOrderid(%s)", s); }
 void setAppleID(const char *s) { keep(&apple_id, s); record("setAppleID(%s)", s); }
 
-/* WeChat: no WeChat app here; requests are recorded. */
-void IOSWXLogin(const char *callback) { record("IOSWXLogin(%s)", callback); }
-void IOSWXImgShare(int scene, const char *path) { record("IOSWXImgShare(%d, %s)", scene, path); }
+/* WeChat: no WeChat app here; requests are recorded, login answers "not installed" (0), shares end cancelled (-2). */
+void IOSWXLogin(const char *callback) { record("IOSWXLogin(%s)", callback); answer(callback, "WXCallBack", "0"); }
+void IOSWXImgShare(int scene, const char *path)
+{
+    record("IOSWXImgShare(%d, %s)", scene, path);
+    answer("_GameObject_", "WXShareResult", "-2");
+}
 void IOSWXWebShare(int scene, const char *title, const char *description, const char *url)
 {
     record("IOSWXWebShare(%d, %s, %s, %s)", scene, title, description, url);
+    answer("_GameObject_", "WXShareResult", "-2");
 }
-void IOSWXTextShare(int scene, const char *text) { record("IOSWXTextShare(%d, %s)", scene, text); }
+void IOSWXTextShare(int scene, const char *text)
+{
+    record("IOSWXTextShare(%d, %s)", scene, text);
+    answer("_GameObject_", "WXShareResult", "-2");
+}
 void Unity2OC(const char *json) { record("Unity2OC(%s)", json); }
 int CheckWeChatUseable(void) { record("CheckWeChatUseable()"); return 0; }
 
 /* SDK (XcodeSDK): user data kept in memory, device info of this machine, HTTPDNS gives the URL back. */
-void SDKInit(const char *callbackPath) { record("SDKInit(%s)", callbackPath); }
+void SDKInit(const char *callbackPath)
+{
+    record("SDKInit(%s)", callbackPath);
+    answer(callbackPath, "GetUserDataCallBack", user_data ? user_data : "");
+}
 void PressTestButton(void) { record("PressTestButton()"); }
 void SaveUserData(const char *data) { keep(&user_data, data); record("SaveUserData(%s)", data); }
 char *GetUserData(void) { return copy(user_data); }

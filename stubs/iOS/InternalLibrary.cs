@@ -1,4 +1,4 @@
-// Stand-in for the iOS player's linking: maps DllImport("__Internal") in Assembly-CSharp to libInternal.so beside UnityEngine.dll.
+// Stand-in for the iOS player's linking: maps DllImport("__Internal") in Assembly-CSharp to libInternal.so beside UnityEngine.dll and gives it UnitySendMessage.
 using System;
 using System.IO;
 using System.Reflection;
@@ -36,7 +36,26 @@ namespace UnityEngine
             if (libraryName != "__Internal")
                 return IntPtr.Zero;
             string dir = Path.GetDirectoryName(typeof(InternalLibrary).Assembly.Location);
-            return NativeLibrary.Load(Path.Combine(dir, "libInternal.so"));
+            IntPtr lib = NativeLibrary.Load(Path.Combine(dir, "libInternal.so"));
+            unsafe
+            {
+                var set = (delegate* unmanaged<delegate* unmanaged<IntPtr, IntPtr, IntPtr, void>, void>)NativeLibrary.GetExport(lib, "InternalSetSendMessage");
+                set(&UnitySendMessage);
+            }
+            return lib;
+        }
+
+        // The player's UnitySendMessage: the native answer reaches the scripts on the main thread during a frame.
+        [UnmanagedCallersOnly]
+        static void UnitySendMessage(IntPtr objectName, IntPtr method, IntPtr text)
+        {
+            string o = Marshal.PtrToStringUTF8(objectName), m = Marshal.PtrToStringUTF8(method), t = Marshal.PtrToStringUTF8(text);
+            EngineHost.Post(() =>
+            {
+                GameObject go = GameObject.Find(o);
+                if (go != null)
+                    go.SendMessage(m, t);
+            });
         }
     }
 }
