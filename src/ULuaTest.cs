@@ -20,6 +20,8 @@ public class ULuaTest : MonoBehaviour
 			--local texture = go:AddComponent('Image');
 			--texture.mainTexture = Resources.Load('ipad');
 			--texture:MakePixelPerfect();
+			function luaSum(a, b) print(a + b) end
+			function luaString(a, b) print(a .. b) end
         ";
 
     string str1 = "1";  //底面数字
