@@ -19,6 +19,7 @@ public class UIPanelControl : MonoBehaviour
     public Transform panel_up;
     public Transform panel_down;
     public Transform panel_centerfront;
+    public string picUrl = "http://h.hiphotos.baidu.com/lbc/w%3D448%3Bq%3D90/sign=5f0ed676f9f2b211e42e844af2bb1405/d31b0ef41bd5ad6e92f2d4ef83cb39dbb6fd3caf.jpg";
 
     GameObject clone;
     GameObject nowPanel;
@@ -97,7 +98,7 @@ public class UIPanelControl : MonoBehaviour
     IEnumerator GetPNG()
     {
         string filePath = Application.streamingAssetsPath;
-        WWW www = new WWW("http://h.hiphotos.baidu.com/lbc/w%3D448%3Bq%3D90/sign=5f0ed676f9f2b211e42e844af2bb1405/d31b0ef41bd5ad6e92f2d4ef83cb39dbb6fd3caf.jpg");
+        WWW www = new WWW(picUrl);
         yield return www;
 
         try
