@@ -59,11 +59,6 @@ namespace UnityEngine
             return names.ToArray();
         }
 
-        public bool Contains(string name)
-        {
-            return Find(name) != null;
-        }
-
         public Object LoadAsset(string name)
         {
             return LoadAsset(name, typeof(Object));

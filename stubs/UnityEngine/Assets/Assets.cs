@@ -10,13 +10,6 @@ namespace UnityEngine
     {
         byte[] data;
 
-        public TextAsset() : this("") { }
-
-        public TextAsset(string text)
-        {
-            data = Encoding.UTF8.GetBytes(text ?? "");
-        }
-
         internal TextAsset(string name, byte[] bytes)
         {
             this.name = name;
@@ -36,13 +29,10 @@ namespace UnityEngine
         }
     }
 
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { Normal }
 
     public struct CharacterInfo
     {
-        public int index;
-        public int size;
-        public FontStyle style;
         public int advance;
     }
 
@@ -52,8 +42,6 @@ namespace UnityEngine
         byte[] data;
         SKTypeface face;
         readonly HashSet<string> requested = new HashSet<string>();
-
-        public Font() { }
 
         public Font(string name)
         {
@@ -73,12 +61,11 @@ namespace UnityEngine
 
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size = 0, FontStyle style = FontStyle.Normal)
         {
-            info = new CharacterInfo { index = ch, size = size, style = style };
+            info = new CharacterInfo();
             if (!requested.Contains(ch + "|" + size + "|" + style)) return false;
             if (face == null) face = (data != null ? SKTypeface.FromData(SKData.CreateCopy(data)) : null) ?? SKTypeface.Default;
             using (SKFont f = new SKFont(face, size > 0 ? size : 16))
             {
-                f.Embolden = style == FontStyle.Bold || style == FontStyle.BoldAndItalic;
                 info.advance = (int)Math.Round(f.MeasureText(ch.ToString()));
             }
             return true;
@@ -88,14 +75,12 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-        public int channels { get; private set; }
 
         // Reads the length from a WAV header or an Ogg Vorbis stream; other formats keep length 0.
         internal AudioClip(string name, byte[] d)
         {
             this.name = name;
+            int samples = 0, frequency = 0, channels = 0;
             if (d.Length >= 44 && Encoding.ASCII.GetString(d, 0, 4) == "RIFF" && Encoding.ASCII.GetString(d, 8, 4) == "WAVE")
             {
                 int bits = 16, dataLen = 0;

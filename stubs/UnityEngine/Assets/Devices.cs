@@ -5,8 +5,7 @@ namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
-        // Host-side (not Unity): every clip this source or PlayClipAtPoint was asked to play, in order.
-        [System.NonSerialized] public List<AudioClip> played = new List<AudioClip>();
+        // Host-side (not Unity): every clip PlayClipAtPoint was asked to play, in order.
         public static List<AudioClip> playedAtPoint = new List<AudioClip>();
 
         float vol = 1f;
@@ -14,15 +13,13 @@ namespace UnityEngine
         float startTime;
 
         public AudioClip clip { get; set; }
-        public bool mute { get; set; }
-        public bool loop { get; set; }
         public float volume { get { return vol; } set { vol = Mathf.Clamp01(value); } }
 
         public bool isPlaying
         {
             get
             {
-                if (playing && !loop && clip != null && clip.length > 0 && Time.time - startTime >= clip.length) playing = false;
+                if (playing && clip != null && clip.length > 0 && Time.time - startTime >= clip.length) playing = false;
                 return playing;
             }
         }
@@ -30,34 +27,8 @@ namespace UnityEngine
         public void Play()
         {
             if (clip == null) return;
-            played.Add(clip);
             playing = true;
             startTime = Time.time;
-        }
-
-        public void Stop()
-        {
-            playing = false;
-        }
-
-        public void Pause()
-        {
-            playing = false;
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-            PlayOneShot(clip, 1f);
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip != null) played.Add(clip);
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-        {
-            PlayClipAtPoint(clip, position, 1f);
         }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
@@ -74,46 +45,28 @@ namespace UnityEngine
         }
     }
 
-    public enum AnimatorControllerParameterType
-    {
-        Float = 1,
-        Int = 3,
-        Bool = 4,
-        Trigger = 9,
-    }
-
     public class AnimatorControllerParameter
     {
         public string name;
-        public AnimatorControllerParameterType type;
     }
 
     public class Animator : Behaviour
     {
         // Parameter values by name; a parameter exists once it was set.
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        readonly Dictionary<string, AnimatorControllerParameterType> types = new Dictionary<string, AnimatorControllerParameterType>();
 
-        public float speed = 1f;
-        // Host-side (not Unity): the state last asked for by Play and its layer.
+        // Host-side (not Unity): the state last asked for by Play.
         public string playingState;
-        public int playingLayer;
 
         public AnimatorControllerParameter[] parameters
         {
             get
             {
                 List<AnimatorControllerParameter> list = new List<AnimatorControllerParameter>();
-                foreach (KeyValuePair<string, AnimatorControllerParameterType> p in types)
-                    list.Add(new AnimatorControllerParameter { name = p.Key, type = p.Value });
+                foreach (string p in values.Keys)
+                    list.Add(new AnimatorControllerParameter { name = p });
                 return list.ToArray();
             }
-        }
-
-        void Set(string name, object value, AnimatorControllerParameterType type)
-        {
-            values[name] = value;
-            types[name] = type;
         }
 
         T Get<T>(string name)
@@ -122,50 +75,28 @@ namespace UnityEngine
             return values.TryGetValue(name, out v) && v is T ? (T)v : default(T);
         }
 
-        public void SetBool(string name, bool value) { Set(name, value, AnimatorControllerParameterType.Bool); }
-        public void SetInteger(string name, int value) { Set(name, value, AnimatorControllerParameterType.Int); }
-        public void SetFloat(string name, float value) { Set(name, value, AnimatorControllerParameterType.Float); }
-        public void SetTrigger(string name) { Set(name, true, AnimatorControllerParameterType.Trigger); }
-        public void ResetTrigger(string name) { Set(name, false, AnimatorControllerParameterType.Trigger); }
+        public void SetBool(string name, bool value) { values[name] = value; }
+        public void SetInteger(string name, int value) { values[name] = value; }
+        public void SetTrigger(string name) { values[name] = true; }
         public bool GetBool(string name) { return Get<bool>(name); }
         public int GetInteger(string name) { return Get<int>(name); }
-        public float GetFloat(string name) { return Get<float>(name); }
-
-        public void Play(string stateName)
-        {
-            Play(stateName, -1);
-        }
 
         public void Play(string stateName, int layer)
         {
             playingState = stateName;
-            playingLayer = layer;
         }
     }
 
     public class Animation : Behaviour
     {
-        // Host-side (not Unity): the animation last asked for ("" for the default clip).
-        public string playingName;
         bool playing;
 
         public bool isPlaying { get { return playing; } }
 
         public bool Play()
         {
-            return Play("");
-        }
-
-        public bool Play(string animation)
-        {
-            playingName = animation;
             playing = true;
             return true;
-        }
-
-        public void Stop()
-        {
-            playing = false;
         }
     }
 
@@ -175,17 +106,9 @@ namespace UnityEngine
 
         public bool isPlaying { get { return playing; } }
 
-        public void Play() { Play(true); }
-        public void Stop() { Stop(true); }
-
         public void Play(bool withChildren)
         {
             foreach (ParticleSystem p in Systems(withChildren)) p.playing = true;
-        }
-
-        public void Stop(bool withChildren)
-        {
-            foreach (ParticleSystem p in Systems(withChildren)) p.playing = false;
         }
 
         ParticleSystem[] Systems(bool withChildren)
@@ -260,6 +183,5 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for Unity's Texture, Texture2D, TextureFormat and Sprite: pixels kept in a SkiaSharp bitmap for real decode/encode.
-using System;
 using SkiaSharp;
 
 namespace UnityEngine
@@ -13,8 +12,8 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public virtual int width { get; }
+        public virtual int height { get; }
     }
 
     public class Texture2D : Texture
@@ -31,8 +30,8 @@ namespace UnityEngine
             Resize(width, height);
         }
 
-        public override int width { get { return bitmap == null ? 0 : bitmap.Width; } set { } }
-        public override int height { get { return bitmap == null ? 0 : bitmap.Height; } set { } }
+        public override int width { get { return bitmap == null ? 0 : bitmap.Width; } }
+        public override int height { get { return bitmap == null ? 0 : bitmap.Height; } }
 
         void Resize(int w, int h)
         {
@@ -91,17 +90,11 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite s = new Sprite();
             s.texture = texture;
-            s.rect = rect;
-            s.pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-            s.pixelsPerUnit = pixelsPerUnit;
             s.name = texture != null ? texture.name : "";
             return s;
         }
