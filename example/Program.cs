@@ -19,9 +19,6 @@ public static class Example
         Application.dataPath = Path.Combine(root, "Assets");
         Application.persistentDataPath = Path.Combine(root, "example", "run");
         Directory.SetCurrentDirectory(Application.persistentDataPath);
-        Application.version = "1";
-        Screen.width = 1280;
-        Screen.height = 720;
         Server.Start(Option(args, "--server", Path.Combine(root, "example", "server")), Port, 0);
         PublishPlatformType publish = (PublishPlatformType)int.Parse(Option(args, "--publish", "2"));
         PointAt(publish, Port);
@@ -43,7 +40,6 @@ public static class Example
             }
             return EngineHost.QuitRequested;
         }, float.Parse(Option(args, "--seconds", "20")));
-        Debug.Log(EngineHost.QuitRequested ? "Application.Quit" : "time limit");
         return 0;
     }
 

@@ -7,11 +7,8 @@ public static class LuaBinder
 {
     static Type[] types = new Type[]
     {
-        typeof(UnityToLua), typeof(PackageManager), typeof(BuYuLuaProtol), typeof(TestProtol), typeof(LuaByteBuffer),
-        typeof(SocketSend), typeof(LogSystem), typeof(SoundControl), typeof(UIDebug),
-        typeof(GameObject), typeof(Transform), typeof(RectTransform), typeof(Vector3), typeof(Quaternion),
-        typeof(Time), typeof(Application), typeof(Debug), typeof(PlayerPrefs), typeof(KeyCode), typeof(WWW),
-        typeof(Input), typeof(Screen), typeof(Resources),
+        typeof(UnityToLua), typeof(PackageManager), typeof(BuYuLuaProtol), typeof(TestProtol),
+        typeof(SocketSend), typeof(LogSystem), typeof(SoundControl), typeof(Vector3), typeof(KeyCode),
     };
 
     public static void Bind(LuaState L)

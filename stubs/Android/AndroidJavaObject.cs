@@ -43,12 +43,6 @@ namespace UnityEngine
                 if (kv.Value == javaClass) className = kv.Key;
         }
 
-        public AndroidJavaObject(string className, params object[] args)
-        {
-            FindClass(className);
-            javaObject = Activator.CreateInstance(javaClass, args);
-        }
-
         protected void FindClass(string name)
         {
             className = name.Replace('/', '.');
@@ -67,7 +61,6 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) { Invoke(javaObject, methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return Convert<T>(Invoke(javaObject, methodName, args)); }
         public void CallStatic(string methodName, params object[] args) { Invoke(null, methodName, args); }
-        public T CallStatic<T>(string methodName, params object[] args) { return Convert<T>(Invoke(null, methodName, args)); }
 
         object Invoke(object target, string methodName, object[] args)
         {
@@ -83,11 +76,9 @@ namespace UnityEngine
 
         static T Convert<T>(object value)
         {
-            if (value == null || value is T)
-                return (T)value;
             if (typeof(T) == typeof(AndroidJavaObject))
                 return (T)(object)new AndroidJavaObject(value);
-            return (T)System.Convert.ChangeType(value, typeof(T));
+            return (T)value;
         }
 
         public void Dispose() { }

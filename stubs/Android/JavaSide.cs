@@ -35,9 +35,6 @@ namespace AndroidSide
 
     class UnityPlayerActivity
     {
-        public List<string> preResolveHosts = new List<string>();
-        public List<string> degradationHosts = new List<string>();
-
         public int Max(int a, int b) { return Math.Max(a, b); }
         public void ClickShake() { }
 
@@ -73,11 +70,7 @@ namespace AndroidSide
                 { "cores", Environment.ProcessorCount } });
         }
 
-        public void SetHTTPDNSHostFilter(string preResolve, string degradation)
-        {
-            preResolveHosts = new List<string>(preResolve.Split(',', StringSplitOptions.RemoveEmptyEntries));
-            degradationHosts = new List<string>(degradation.Split(',', StringSplitOptions.RemoveEmptyEntries));
-        }
+        public void SetHTTPDNSHostFilter(string preResolve, string degradation) { }
 
         // No HTTPDNS service here: the URL comes back unresolved.
         public string GetIpByHTTPDNSAsync(string url) { return url; }

@@ -28,7 +28,7 @@ namespace BestHTTP
     {
     }
 
-    public sealed class HTTPRequest : IEnumerator, IDisposable
+    public sealed class HTTPRequest : IEnumerator
     {
         static readonly HttpRequestOptionsKey<HTTPRequest> OwnerKey = new HttpRequestOptionsKey<HTTPRequest>("BestHTTP.HTTPRequest");
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { ConnectCallback = ConnectAsync, UseCookies = false })
@@ -43,19 +43,15 @@ namespace BestHTTP
         volatile int downloaded, downloadLength;
         int progressPosted, fragmentsPosted;
 
-        public HTTPRequest(Uri uri) : this(uri, HTTPMethods.Get, null) { }
+        public HTTPRequest(Uri uri) : this(uri, null) { }
 
-        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback) { }
-
-        public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback)
+        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback)
         {
             Uri = uri;
-            MethodType = methodType;
             Callback = callback;
         }
 
         public Uri Uri { get; private set; }
-        public HTTPMethods MethodType { get; set; }
         public OnRequestFinishedDelegate Callback { get; set; }
         public OnDownloadProgressDelegate OnProgress { get; set; }
         public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(60);
@@ -76,14 +72,9 @@ namespace BestHTTP
             values.Add(value);
         }
 
-        public void SetHeader(string name, string value)
-        {
-            headers[name] = new List<string> { value };
-        }
-
         public void SetRangeHeader(int firstBytePos)
         {
-            SetHeader("Range", "bytes=" + firstBytePos + "-");
+            headers["Range"] = new List<string> { "bytes=" + firstBytePos + "-" };
         }
 
         public HTTPRequest Send()
@@ -138,7 +129,7 @@ namespace BestHTTP
             HTTPRequestStates end = HTTPRequestStates.Finished;
             try
             {
-                using (var msg = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), Uri))
+                using (var msg = new HttpRequestMessage(HttpMethod.Get, Uri))
                 {
                     msg.Options.Set(OwnerKey, this);
                     foreach (var h in headers)
@@ -151,13 +142,11 @@ namespace BestHTTP
                         else
                             msg.Headers.TryAddWithoutValidation(h.Key, h.Value);
                     }
-                    if (!IsKeepAlive)
-                        msg.Headers.ConnectionClose = true;
                     TrySetState(HTTPRequestStates.Processing);
                     using (var rsp = await client.SendAsync(msg, HttpCompletionOption.ResponseHeadersRead, cts.Token))
                     using (var body = await rsp.Content.ReadAsStreamAsync(cts.Token))
                     {
-                        var response = new HTTPResponse(rsp, UseStreaming);
+                        var response = new HTTPResponse(rsp);
                         Response = response;
                         downloadLength = (int)(rsp.Content.Headers.ContentLength ?? 0);
                         var all = UseStreaming ? null : new MemoryStream();

@@ -12,11 +12,10 @@ namespace BestHTTP
         readonly List<byte[]> fragments = new List<byte[]>();
         string dataAsText;
 
-        internal HTTPResponse(HttpResponseMessage response, bool streamed)
+        internal HTTPResponse(HttpResponseMessage response)
         {
             StatusCode = (int)response.StatusCode;
             Message = response.ReasonPhrase;
-            IsStreamed = streamed;
             Headers = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
             foreach (var h in response.Headers.Concat(response.Content.Headers))
                 Headers[h.Key.ToLowerInvariant()] = new List<string>(h.Value);
@@ -25,7 +24,6 @@ namespace BestHTTP
         public int StatusCode { get; private set; }
         public string Message { get; private set; }
         public Dictionary<string, List<string>> Headers { get; private set; }
-        public bool IsStreamed { get; private set; }
         public bool IsStreamingFinished { get; internal set; }
         public byte[] Data { get; internal set; }
 

@@ -15,7 +15,7 @@ namespace LuaInterface
         public static int luaopen_socket_core(IntPtr L) { return 0; }
     }
 
-    // Bytes passed between C# and Lua; Lua builds one with LuaByteBuffer(str).
+    // Bytes passed between C# and Lua.
     public struct LuaByteBuffer
     {
         public byte[] buffer;
@@ -28,28 +28,10 @@ namespace LuaInterface
 
     public class LuaMethod
     {
-        public string name;
-        public LuaCSFunction func;
-
-        public LuaMethod(string name, LuaCSFunction func)
-        {
-            this.name = name;
-            this.func = func;
-        }
     }
 
     public class LuaField
     {
-        public string name;
-        public LuaCSFunction getter;
-        public LuaCSFunction setter;
-
-        public LuaField(string name, LuaCSFunction getter, LuaCSFunction setter)
-        {
-            this.name = name;
-            this.getter = getter;
-            this.setter = setter;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Method)]

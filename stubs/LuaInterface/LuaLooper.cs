@@ -24,7 +24,7 @@ namespace LuaInterface
 
         void CallLua(string name, params object[] args)
         {
-            if (luaState == null || luaState.lua == null)
+            if (luaState == null)
             {
                 return;
             }

@@ -6,24 +6,12 @@ using UnityEngine;
 
 namespace LuaInterface
 {
-    public class LuaException : Exception
-    {
-        public LuaException(string message) : base(message)
-        {
-        }
-    }
-
     public enum LuaGCOptions
     {
-        LUA_GCSTOP = 0,
-        LUA_GCRESTART = 1,
         LUA_GCCOLLECT = 2,
-        LUA_GCCOUNT = 3,
-        LUA_GCCOUNTB = 4,
-        LUA_GCSTEP = 5,
     }
 
-    public class LuaState : IDisposable
+    public class LuaState
     {
         public NLua.Lua lua;
         NLua.LuaFunction setType;
@@ -100,7 +88,7 @@ namespace LuaInterface
             byte[] bytes = LuaFileUtils.Instance.ReadFile(fileName);
             if (bytes == null)
             {
-                throw new LuaException(string.Format("cannot open {0}", fileName));
+                throw new Exception(string.Format("cannot open {0}", fileName));
             }
             lua.DoString(bytes, "@" + fileName);
         }
@@ -128,8 +116,7 @@ namespace LuaInterface
         {
             get
             {
-                object value = lua[name];
-                return value is NLua.LuaFunction ? new LuaFunction((NLua.LuaFunction)value) : value;
+                return lua[name];
             }
             set
             {
@@ -140,27 +127,13 @@ namespace LuaInterface
                 }
                 else
                 {
-                    lua[name] = value is LuaFunction ? ((LuaFunction)value).func : value;
+                    lua[name] = value;
                 }
             }
         }
-
-        public void Dispose()
-        {
-            if (lua != null)
-            {
-                lua.Dispose();
-                lua = null;
-            }
-        }
-
-        public void Close()
-        {
-            Dispose();
-        }
     }
 
-    public class LuaFunction : IDisposable
+    public class LuaFunction
     {
         public NLua.LuaFunction func;
 
@@ -173,11 +146,6 @@ namespace LuaInterface
         public object[] Call(params object[] args)
         {
             return func.Call(args) ?? new object[0];
-        }
-
-        public void Dispose()
-        {
-            func.Dispose();
         }
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for MiniJSON: JSON text to Dictionary<string,object>/List<object>/string/long/double/bool/null and back, on System.Text.Json.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -73,9 +72,6 @@ namespace MiniJSON
                 case string text:
                     writer.WriteStringValue(text);
                     break;
-                case bool flag:
-                    writer.WriteBooleanValue(flag);
-                    break;
                 case IDictionary dict:
                     writer.WriteStartObject();
                     foreach (DictionaryEntry entry in dict)
@@ -84,27 +80,6 @@ namespace MiniJSON
                         Write(writer, entry.Value);
                     }
                     writer.WriteEndObject();
-                    break;
-                case IEnumerable list:
-                    writer.WriteStartArray();
-                    foreach (var item in list)
-                        Write(writer, item);
-                    writer.WriteEndArray();
-                    break;
-                case float single:
-                    writer.WriteNumberValue(single);
-                    break;
-                case double or decimal:
-                    writer.WriteNumberValue(Convert.ToDouble(value));
-                    break;
-                case ulong big:
-                    writer.WriteNumberValue(big);
-                    break;
-                case sbyte or byte or short or ushort or int or uint or long:
-                    writer.WriteNumberValue(Convert.ToInt64(value));
-                    break;
-                default:
-                    writer.WriteStringValue(value.ToString());
                     break;
             }
         }

@@ -8,10 +8,6 @@
 
 static char last_call[1024];
 static char *user_data;
-static char *order_id;
-static char *apple_id;
-static char *pre_resolve_hosts;
-static char *degradation_hosts;
 
 /* Strings handed to .NET are freed by the marshaller with free(): always give a malloc'd copy. */
 static char *copy(const char *s) { return strdup(s ? s : ""); }
@@ -45,8 +41,8 @@ void InitIAPManager(void) { record("InitIAPManager()"); }
 int IsProductAvailable(void) { record("IsProductAvailable()"); return 0; }
 void RequstProductInfo(const char *s) { record("RequstProductInfo(%s)", s); }
 void BuyProduct(const char *s) { record("BuyProduct(%s)", s); }
-void setOrderid(const char *s) { keep(&order_id, s); record("setOrderid(%s)", s); }
-void setAppleID(const char *s) { keep(&apple_id, s); record("setAppleID(%s)", s); }
+void setOrderid(const char *s) { record("setOrderid(%s)", s); }
+void setAppleID(const char *s) { record("setAppleID(%s)", s); }
 
 /* WeChat: no WeChat app here; requests are recorded, login answers "not installed" (0), shares end cancelled (-2). */
 void IOSWXLogin(const char *callback) { record("IOSWXLogin(%s)", callback); answer(callback, "WXCallBack", "0"); }
@@ -99,8 +95,6 @@ char *GetIOSDevices(void)
 
 void SetHTTPDNSHostFilterIOS(const char *preResolve, const char *degradation)
 {
-    keep(&pre_resolve_hosts, preResolve);
-    keep(&degradation_hosts, degradation);
     record("SetHTTPDNSHostFilterIOS(%s, %s)", preResolve, degradation);
 }
 
