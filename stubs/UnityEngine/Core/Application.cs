@@ -3,23 +3,13 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Text;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-    }
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+    public enum RuntimePlatform { OSXEditor = 0, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public sealed class SleepTimeout
     {
@@ -38,45 +28,24 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; } = true;
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        public static void RegisterLogCallback(LogCallback handler) { logMessageReceived += handler; }
-        public static void RegisterLogCallbackThreaded(LogCallback handler) { logMessageReceivedThreaded += handler; }
 
         static readonly string root = Path.Combine(Path.GetTempPath(), "unity-standin");
-        static string data = Path.Combine(root, "Data"), streaming, persistent = Path.Combine(root, "Persistent"), cache = Path.Combine(root, "Cache");
-        static bool? mobile;
+        static string data = Path.Combine(root, "Data"), streaming, persistent = Path.Combine(root, "Persistent");
 
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsEditor;
         public static string dataPath { get { return data; } set { data = value; } }
         public static string streamingAssetsPath { get { return streaming ?? data + "/StreamingAssets"; } set { streaming = value; } }
         public static string persistentDataPath { get { Directory.CreateDirectory(persistent); return persistent; } set { persistent = value; } }
-        public static string temporaryCachePath { get { Directory.CreateDirectory(cache); return cache; } set { cache = value; } }
         public static string version { get; set; } = "1.0";
         public static string bundleIdentifier { get; set; } = "com.example.game";
-        public static string identifier { get { return bundleIdentifier; } set { bundleIdentifier = value; } }
-        public static string productName { get; set; } = "Game";
-        public static string companyName { get; set; } = "DefaultCompany";
-        public static string unityVersion { get; set; } = "5.6.0f3";
-        public static string absoluteURL { get; set; } = "";
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.ChineseSimplified;
-        public static bool isMobilePlatform { get { return mobile ?? (platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer); } set { mobile = value; } }
-        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
-        public static bool isPlaying { get { return true; } }
-        public static bool isFocused { get; set; } = true;
         public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
-        public static bool isShowingSplashScreen { get { return false; } }
 
         // Host-only: every URL the game asked to open (nothing is opened).
         public static readonly List<string> OpenedURLs = new List<string>();
@@ -88,17 +57,9 @@ namespace UnityEngine
             EngineHost.RequestQuit();
             EngineHost.Broadcast("OnApplicationQuit", null, true);
         }
-        public static void CancelQuit() { }
-
-        public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
-        public static int loadedLevel { get { return SceneManagement.SceneManager.GetActiveScene().buildIndex; } }
-        public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
-        public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
 
         internal static void RaiseLog(string condition, string stack, LogType type)
         {
-            LogCallback threaded = logMessageReceivedThreaded;
-            if (threaded != null) try { threaded(condition, stack, type); } catch (Exception e) { Console.WriteLine("log handler failed: " + e); }
             LogCallback main = logMessageReceived;
             if (main == null) return;
             Action raise = () => { try { main(condition, stack, type); } catch (Exception e) { Console.WriteLine("log handler failed: " + e); } };
@@ -110,48 +71,18 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-        public static float dpi { get; set; } = 96f;
-        public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
-        public static void SetResolution(int w, int h, bool full, int refreshRate) { SetResolution(w, h, full); }
     }
 
     public static class SystemInfo
     {
         public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static int graphicsMemorySize { get { return 0; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string processorType { get { return RuntimeInformation.ProcessArchitecture.ToString(); } }
-        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string deviceModel { get { return RuntimeInformation.OSDescription + " " + RuntimeInformation.ProcessArchitecture; } }
-        public static string deviceUniqueIdentifier
-        {
-            get
-            {
-                byte[] h = System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + Environment.UserName));
-                return Convert.ToHexString(h).ToLowerInvariant();
-            }
-        }
-        public static string graphicsDeviceName { get { return "Null Device"; } }
-        public static string graphicsDeviceVersion { get { return "NULL 1.0"; } }
-        public static bool supportsGyroscope { get { return false; } }
-        public static bool supportsVibration { get { return false; } }
     }
 
     public static class Debug
     {
         static readonly object sync = new object();
-        public static bool isDebugBuild { get; set; } = true;
-        public static bool developerConsoleVisible { get; set; }
 
         static string Text(object m) { return m == null ? "Null" : m is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture) : m.ToString(); }
         static void Write(LogType type, string message, string stack)
@@ -163,28 +94,13 @@ namespace UnityEngine
         static string Stack() { return new System.Diagnostics.StackTrace(2, false).ToString(); }
 
         public static void Log(object message) { Write(LogType.Log, Text(message), ""); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogFormat(Object context, string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, Text(message), ""); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, Text(message), Stack()); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, Text(message), Stack()); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args), Stack()); }
         public static void LogException(Exception exception) { LogException(exception, null); }
         public static void LogException(Exception exception, Object context)
         {
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
         }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", Stack()); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Text(message), Stack()); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void Break() { }
-        public static void ClearDeveloperConsole() { }
     }
 
     // Kept in PlayerPrefs.txt under Application.persistentDataPath; every change is written through.
@@ -228,17 +144,11 @@ namespace UnityEngine
         static T Get<T>(string key, T def) { lock (sync) { Ensure(); object v; return data.TryGetValue(key, out v) && v is T t ? t : def; } }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key) { return Get(key, 0); }
-        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return Get(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
         public static string GetString(string key) { return Get(key, ""); }
-        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static bool HasKey(string key) { lock (sync) { Ensure(); return data.ContainsKey(key); } }
         public static void DeleteKey(string key) { lock (sync) { Ensure(); if (data.Remove(key)) Write(); } }
-        public static void DeleteAll() { lock (sync) { Ensure(); data.Clear(); Write(); } }
         public static void Save() { lock (sync) { Ensure(); Write(); } }
     }
 
@@ -248,7 +158,6 @@ namespace UnityEngine
         static Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance)
         {
             string dir = Path.Combine(Application.dataPath, "Resources", Path.GetDirectoryName(path) ?? "");
@@ -279,8 +188,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindObjectsOfType<T>(); }
-        public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() { GC.Collect(); return new AsyncOperation(); }
     }
 }

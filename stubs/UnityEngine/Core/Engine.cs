@@ -31,14 +31,13 @@ namespace UnityEngine
                 if (go.m_Transform.m_Parent == null) World.DestroyNow(go);
             foreach (GameObject go in World.objects.ToArray()) World.DestroyNow(go);
             World.objects.Clear(); World.behaviours.Clear(); World.pendingStart.Clear();
-            Coroutines.all.Clear(); Coroutines.invokes.Clear();
+            Coroutines.all.Clear();
             destroys.Clear();
             Action a;
             while (posted.TryDequeue(out a)) { }
             Time.Reset();
             Input.Reset();
             GUI.Reset();
-            SceneManagement.SceneManager.Reset();
             Application.OpenedURLs.Clear();
             quit = false;
             PlayerPrefs.Reload();
@@ -53,7 +52,6 @@ namespace UnityEngine
             {
                 try { a(); } catch (Exception e) { Debug.LogException(e); }
             }
-            SceneManagement.SceneManager.DoPendingLoad();
             StartNew();
             if (Time.timeScale > 0)
             {
@@ -65,7 +63,6 @@ namespace UnityEngine
             Input.NextFrame();
             Broadcast("Update");
             Coroutines.Run(Coroutines.NextFrame);
-            Coroutines.RunInvokes();
             Broadcast("LateUpdate");
             Coroutines.Run(Coroutines.EndOfFrame);
             DoDestroys();
@@ -91,8 +88,6 @@ namespace UnityEngine
 
         // Host-only: the app goes to the background (true) or comes back (false); calls OnApplicationPause.
         public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused, true); }
-        // Host-only: the app loses or gains the focus; calls OnApplicationFocus.
-        public static void Focus(bool focus) { Broadcast("OnApplicationFocus", focus, true); }
 
         static void StartNew()
         {
@@ -143,30 +138,11 @@ namespace UnityEngine
         public bool MoveNext() { return keepWaiting; }
         public virtual void Reset() { }
     }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
         internal string m_Name;
-        internal IEnumerator m_Root;
         internal Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal int m_Wait, m_Frame;
         internal float m_Until;
@@ -180,8 +156,6 @@ namespace UnityEngine
     {
         internal const int NextFrame = 0, Seconds = 1, EndOfFrame = 2, Fixed = 3, WaitCo = 4, Poll = 5;
         internal static List<Coroutine> all = new List<Coroutine>();
-        internal class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
-        internal static List<Invocation> invokes = new List<Invocation>();
 
         internal static Coroutine Start(MonoBehaviour mb, IEnumerator e, string name)
         {
@@ -191,7 +165,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { m_Owner = mb, m_Name = name, m_Root = e };
+            Coroutine c = new Coroutine { m_Owner = mb, m_Name = name };
             c.m_Stack.Push(e);
             all.Add(c);
             Step(c);
@@ -260,50 +234,26 @@ namespace UnityEngine
             foreach (Coroutine c in all) if (c.m_Owner == (object)mb && match(c)) c.m_Done = true;
             all.RemoveAll(c => c.m_Done);
         }
-
-        internal static void RunInvokes()
-        {
-            if (invokes.Count == 0) return;
-            foreach (Invocation i in invokes.ToArray())
-            {
-                if (i.owner.m_Destroyed) { invokes.Remove(i); continue; }
-                if (Time.time < i.at || !i.owner.m_GameObject.activeInHierarchy) continue;
-                if (i.rate < 0) invokes.Remove(i); else i.at += Math.Max(i.rate, 0.0001f);
-                MethodInfo m = World.FindMethod(i.owner.GetType(), i.method, false);
-                if (m == null) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");
-                else World.Invoke(i.owner, m, null, false);
-            }
-        }
     }
 
     public static class Time
     {
         const float Step = 0.02f;
         static float scale = 1f;
-        static Stopwatch clock = Stopwatch.StartNew();
         internal static bool inFixed;
 
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float fixedTime { get { return time; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-        internal static float levelLoadTime;
         public static int frameCount { get; private set; }
-        public static int renderedFrameCount { get { return frameCount; } }
         public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : Step * scale; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float unscaledDeltaTime { get { return Step; } }
         public static float fixedDeltaTime { get; set; } = Step;
-        public static float fixedUnscaledDeltaTime { get { return Step; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static int captureFramerate { get; set; }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 
         internal static void Advance() { time += Step * scale; unscaledTime += Step; frameCount++; }
         internal static void Reset()
         {
-            time = 0; unscaledTime = 0; frameCount = 0; scale = 1f; levelLoadTime = 0; fixedDeltaTime = Step; clock.Restart();
+            time = 0; unscaledTime = 0; frameCount = 0; scale = 1f; fixedDeltaTime = Step;
         }
     }
 }

@@ -36,7 +36,7 @@ namespace UnityEngine
                 Dictionary<string, MethodInfo> d;
                 if (!methods.TryGetValue(t, out d)) methods[t] = d = new Dictionary<string, MethodInfo>();
                 MethodInfo m;
-                if (!d.TryGetValue(name, out m)) d[name] = m = FindMethod(t, name, name == "OnApplicationPause" || name == "OnApplicationFocus");
+                if (!d.TryGetValue(name, out m)) d[name] = m = FindMethod(t, name, name == "OnApplicationPause");
                 return m;
             }
         }
@@ -97,16 +97,6 @@ namespace UnityEngine
                 if (!activeOnly || t.m_GameObject.m_Active) Subtree(t.m_GameObject, r, activeOnly);
         }
 
-        internal static Type FindType(string name)
-        {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-                foreach (Type t in SafeTypes(a))
-                    if (typeof(Component).IsAssignableFrom(t) && TypeNamed(t, name)) return t;
-            return null;
-        }
-        static Type[] SafeTypes(Assembly a) { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return Array.FindAll(e.Types, t => t != null); } }
-        internal static bool TypeNamed(Type t, string name) { return t.Name == name || t.FullName == name; }
-
         internal static Component AddComponent(GameObject go, Type type)
         {
             if (go == null || go.m_Destroyed) return null;
@@ -121,8 +111,7 @@ namespace UnityEngine
                 return go.m_Transform;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (t != null && go.GetComponent(t) == null) AddComponent(go, t);
+                if (rc.m_Type0 != null && go.GetComponent(rc.m_Type0) == null) AddComponent(go, rc.m_Type0);
             Component c = Create(type);
             c.m_GameObject = go;
             go.m_Components.Add(c);
@@ -197,7 +186,6 @@ namespace UnityEngine
             {
                 if (mb.m_Awoken) Call(mb, "OnDestroy");
                 Coroutines.Stop(mb, r => true);
-                Coroutines.invokes.RemoveAll(i => i.owner == (object)mb);
                 behaviours.Remove(mb);
                 pendingStart.Remove(mb);
             }
@@ -221,13 +209,11 @@ namespace UnityEngine
             }
             return null;
         }
-        internal static void Send(GameObject go, string name, object value, bool hasArg, SendMessageOptions options, int direction)
+        internal static void Send(GameObject go, string name, object value, bool hasArg)
         {
             if (go == null || go.m_Destroyed) return;
             List<GameObject> targets = new List<GameObject>();
-            if (direction > 0) Subtree(go, targets, true);
-            else if (direction < 0) for (Transform t = go.m_Transform; t != null; t = t.m_Parent) targets.Add(t.m_GameObject);
-            else targets.Add(go);
+            targets.Add(go);
             bool received = false;
             foreach (GameObject g in targets)
             {
@@ -242,7 +228,7 @@ namespace UnityEngine
                     Invoke(mb, m, value, hasArg);
                 }
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
                 Debug.LogError("SendMessage " + name + " has no receiver!");
         }
 
@@ -290,7 +276,7 @@ namespace UnityEngine
         {
             GameObject g = new GameObject(src.m_Name, src.m_Transform is RectTransform);
             map[src] = g;
-            g.m_Active = src.m_Active; g.layer = src.layer; g.tag = src.tag; g.hideFlags = src.hideFlags;
+            g.m_Active = src.m_Active; g.layer = src.layer;
             Transform st = src.m_Transform, dt = g.m_Transform;
             map[st] = dt;
             if (st is RectTransform sr) ((RectTransform)dt).CopyRect(sr);
