@@ -27,6 +27,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            mainThread = Environment.CurrentManagedThreadId;
             foreach (GameObject go in World.objects.ToArray())
                 if (go.m_Transform.m_Parent == null) World.DestroyNow(go);
             foreach (GameObject go in World.objects.ToArray()) World.DestroyNow(go);
