@@ -16,11 +16,6 @@ public class ActorTests
         return go;
     }
 
-    static void Send<T>(Component c, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
-    {
-        ExecuteEvents.Execute(c.gameObject, new PointerEventData(null), f);
-    }
-
     static Vector3 At(Component c) { return ((RectTransform)c.transform).anchoredPosition3D; }
 
     static FishAction Fish(string name, float x, float z, float yaw, float speed)
@@ -73,8 +68,8 @@ public class ActorTests
         Vector3 p = fish.transform.localPosition, r = fish.transform.localEulerAngles;
         Assert.True(p.z > 205 && p.x > 300 && r.y > 10 && r.y < 90, p + " " + r);
         Assert.True(Vector3.Angle(b.transform.forward, fish.transform.position - b.transform.position) < 2);
-        Send(fish, ExecuteEvents.pointerDownHandler);
-        Send(fish, ExecuteEvents.pointerUpHandler);
+        Host.Press(fish, ExecuteEvents.pointerDownHandler);
+        Host.Press(fish, ExecuteEvents.pointerUpHandler);
         Assert.True(Host.Logged("CallUIEvent(Down, FightPanel, BackPic/backbutton)") && Host.Logged("CallUIEvent(Up, FightPanel"));
 
         b.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
@@ -98,12 +93,12 @@ public class ActorTests
         Host.NewScene();
         Host.StartLua();
         FishAction fish = Fish("3", 0, 0, 0, 0), away = Fish("4", 2860, 0, 90, 1000);
-        Send(fish, ExecuteEvents.pointerClickHandler);
+        Host.Press(fish, ExecuteEvents.pointerClickHandler);
         EngineHost.RunFrames(101);
-        Send(fish, ExecuteEvents.pointerClickHandler);
+        Host.Press(fish, ExecuteEvents.pointerClickHandler);
         Assert.False(Host.Logged("OnDoubleClickFish"));
         EngineHost.RunFrames(99);
-        Send(fish, ExecuteEvents.pointerClickHandler);
+        Host.Press(fish, ExecuteEvents.pointerClickHandler);
         Assert.True(Host.Logged("Lua call: OnDoubleClickFish(3, "));
         Assert.True(Host.Logged("Lua call: OnFishDie(4, 0)") && !away.gameObject.activeSelf && fish.gameObject.activeSelf);
     }
@@ -169,9 +164,9 @@ public class ActorTests
         }
         m.RegisterButtonClickEvent();
         m.RegisterButtonClickEvent();
-        Send(m, ExecuteEvents.pointerClickHandler);
+        Host.Press(m, ExecuteEvents.pointerClickHandler);
         m.UnRegisterButtonClickEvent();
-        Send(m, ExecuteEvents.pointerClickHandler);
+        Host.Press(m, ExecuteEvents.pointerClickHandler);
         Assert.Single(Host.Log.FindAll(l => l.StartsWith("Lua call: OnMonsterClicked(9, m9")));
     }
 
@@ -193,7 +188,7 @@ public class ActorTests
         }
         EngineHost.Frame();
         Assert.Equal("ball_0 (0.0, 0.0, 0.0) (0.0, -30.0, 0.0)", ball.ballimage.sprite.name + " " + ball.RT.localScale + " " + ball.RT.localPosition);
-        Send(ball, ExecuteEvents.pointerClickHandler);
+        Host.Press(ball, ExecuteEvents.pointerClickHandler);
         EngineHost.RunFrames(60);
         Assert.Equal("(-60.0, 0.0, 0.0) (2.6, 2.6, 0.0) (0.0, 60.0, 0.0)", content.position + " " + ball.RT.localScale + " " + ball.RT.localPosition);
     }

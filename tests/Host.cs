@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -52,5 +56,46 @@ static class Host
     public static bool WaitLog(string text, float seconds = 10f)
     {
         return EngineHost.RunUntil(() => Logged(text), seconds);
+    }
+
+    // An HTTP server on a free port of 127.0.0.1; answer runs on a worker for each request.
+    public static HttpListener Serve(Action<HttpListenerContext> answer, out string root)
+    {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        root = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+        free.Stop();
+        HttpListener http = new HttpListener();
+        http.Prefixes.Add(root);
+        http.Start();
+        Task.Run(async () =>
+        {
+            while (true)
+            {
+                HttpListenerContext c = await http.GetContextAsync();
+                _ = Task.Run(() => answer(c));
+            }
+        });
+        return http;
+    }
+
+    public static void Send(HttpListenerContext c, byte[] body, int status = 200)
+    {
+        c.Response.StatusCode = status;
+        c.Response.OutputStream.Write(body, 0, body.Length);
+        c.Response.Close();
+    }
+
+    public static GameObject Ui(string name, Transform parent = null)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    // A pointer event delivered as the event system delivers it.
+    public static void Press<T>(Component c, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
+    {
+        ExecuteEvents.Execute(c.gameObject, new PointerEventData(EventSystem.current), f);
     }
 }

@@ -15,10 +15,10 @@ public class ReportTests
     static HttpListener Upload(List<NameValueCollection> got)
     {
         string root;
-        HttpListener http = UrlTests.Serve(c =>
+        HttpListener http = Host.Serve(c =>
         {
             lock (got) got.Add(c.Request.QueryString);
-            UrlTests.Send(c, Encoding.UTF8.GetBytes(c.Request.QueryString["faultid"] == "30004"
+            Host.Send(c, Encoding.UTF8.GetBytes(c.Request.QueryString["faultid"] == "30004"
                 ? "{\"result\":{\"value\":\"0\"}}" : "{\"result\":{\"value\":\"1\",\"message\":\"bad sign\"}}"));
         }, out root);
         PerfMonitorManager.UploadBugAddress[(int)AssetsBundleControl.PublishPlatform] = root + "Services/api.ashx";

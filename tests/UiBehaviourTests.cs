@@ -8,19 +8,6 @@ using Xunit;
 // J12: the small UI behaviours and BMGlyph.
 public class UiBehaviourTests
 {
-    static GameObject Ui(string name, Transform parent = null)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
-    static void Send<T>(Component c, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
-    {
-        if (EventSystem.current == null) new GameObject("EventSystem").AddComponent<EventSystem>();
-        ExecuteEvents.Execute(c.gameObject, new PointerEventData(EventSystem.current), f);
-    }
-
     // The "bgm" bundle: the click sound, a blank placeholder.
     static AssetBundle Bgm()
     {
@@ -33,32 +20,32 @@ public class UiBehaviourTests
     public void LayoutBehavioursKeepToTheirLimits()
     {
         Host.NewScene();
-        RectTransform limit = Ui("Limit").GetComponent<RectTransform>();
+        RectTransform limit = Host.Ui("Limit").GetComponent<RectTransform>();
         limit.sizeDelta = new Vector2(400, 200);
-        UIDragPanel drag = Ui("Handle", limit).AddComponent<UIDragPanel>();
+        UIDragPanel drag = Host.Ui("Handle", limit).AddComponent<UIDragPanel>();
         drag.LimitRect = limit;
         drag.DragObj = drag.GetComponent<RectTransform>();
         Input.mousePosition = new Vector3(320, 540);
-        Send(drag, ExecuteEvents.dragHandler);
+        Host.Press(drag, ExecuteEvents.dragHandler);
         Assert.Equal(new Vector3(100, 150), drag.DragObj.localPosition);
         Input.mousePosition = new Vector3(-50, 2000);
-        Send(drag, ExecuteEvents.dragHandler);
+        Host.Press(drag, ExecuteEvents.dragHandler);
         Assert.Equal(new Vector3(0, 200), drag.DragObj.localPosition);
 
-        TipLabel tip = Ui("Tip").AddComponent<TipLabel>();
-        Text t = tip.TextLable = Ui("Text", tip.transform).AddComponent<Text>();
+        TipLabel tip = Host.Ui("Tip").AddComponent<TipLabel>();
+        Text t = tip.TextLable = Host.Ui("Text", tip.transform).AddComponent<Text>();
         t.font = new Font("Arial");
         t.text = "Tip: 提示";
-        tip.image = Ui("Bg", tip.transform).GetComponent<RectTransform>();
-        UIItemSizeList list = Ui("List").AddComponent<UIItemSizeList>();
+        tip.image = Host.Ui("Bg", tip.transform).GetComponent<RectTransform>();
+        UIItemSizeList list = Host.Ui("List").AddComponent<UIItemSizeList>();
         list.parent = list.transform;
         list.childs_trans = System.Array.ConvertAll(new[] { 0, -250, 600 }, x =>
         {
-            Transform c = Ui("Item").transform;
+            Transform c = Host.Ui("Item").transform;
             c.position = new Vector3(x, 0);
             return c;
         });
-        UIpoint point = Ui("Point").AddComponent<UIpoint>();
+        UIpoint point = Host.Ui("Point").AddComponent<UIpoint>();
         point.transform.localPosition = new Vector3(300, 20, 5);
         EngineHost.Frame();
         int sum = 50;
@@ -87,7 +74,7 @@ public class UiBehaviourTests
         go.AddComponent<InputSet>();
         InputField field = go.GetComponent<InputField>();
         field.text = "hello";
-        go.AddComponent<Waiting>().obj = Ui("Spinner");
+        go.AddComponent<Waiting>().obj = Host.Ui("Spinner");
         go.AddComponent<DestroyYield>().hide = true;
         gone.AddComponent<DestroyYield>().timer = go.GetComponent<DestroyYield>().timer = 0.5f;
         go.SetActive(true);
@@ -118,9 +105,9 @@ public class UiBehaviourTests
     {
         Host.NewScene();
         Host.StartLua();
-        BYUpdateAssets loading = Ui("LoadingPanel").AddComponent<BYUpdateAssets>();
-        loading.progress = Ui("Slider", loading.transform).AddComponent<Slider>();
-        loading.progressNum = Ui("Num", loading.transform).AddComponent<Text>();
+        BYUpdateAssets loading = Host.Ui("LoadingPanel").AddComponent<BYUpdateAssets>();
+        loading.progress = Host.Ui("Slider", loading.transform).AddComponent<Slider>();
+        loading.progressNum = Host.Ui("Num", loading.transform).AddComponent<Text>();
         EngineHost.RunFrames(10);
         Assert.Equal(0.2f, loading.progress.value, 3);
         Assert.True(Host.WaitLog("Lua call: CallUIEvent(Click, LoadingPanel, OnFinishUpdata)"));
@@ -134,12 +121,12 @@ public class UiBehaviourTests
         SoundControl.soundVolume = 1f;
         try
         {
-            UnityButtonToLua button = Ui("BuyBtn").AddComponent<UnityButtonToLua>();
+            UnityButtonToLua button = Host.Ui("BuyBtn").AddComponent<UnityButtonToLua>();
             button.m_panelName = "Shop";
             button.m_CtrlName = "Buy";
-            Send(button, ExecuteEvents.pointerDownHandler);
-            Send(button, ExecuteEvents.pointerUpHandler);
-            Send(button, ExecuteEvents.pointerClickHandler);
+            Host.Press(button, ExecuteEvents.pointerDownHandler);
+            Host.Press(button, ExecuteEvents.pointerUpHandler);
+            Host.Press(button, ExecuteEvents.pointerClickHandler);
             foreach (string kind in new[] { "Down", "Up", "Click" })
                 Assert.True(Host.Logged("Lua call: CallUIEvent(" + kind + ", Shop, Buy)"));
             Assert.Equal("sound_ui_click", AudioSource.playedAtPoint[AudioSource.playedAtPoint.Count - 1].name);

@@ -1,8 +1,6 @@
 using System.IO;
 using System.IO.Compression;
 using System.Net;
-using System.Net.Sockets;
-using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -11,13 +9,6 @@ using Xunit;
 // J10: the UI panel scene (UIButton -> FENVEVEX.UIManager -> UIPanelControl) and the UIDebug log panel.
 public class UiPanelTests
 {
-    static GameObject Ui(string name, Transform parent = null)
-    {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
     // The panel prefabs, blank placeholders in a bundle.
     static GameObject[] Prefabs(params string[] names)
     {
@@ -30,31 +21,31 @@ public class UiPanelTests
 
     static UIDebug DebugPanel(Transform parent)
     {
-        UIDebug d = Ui("Panel_Debug", parent).AddComponent<UIDebug>();
-        d.showText = Ui("Log", d.transform).AddComponent<Text>();
-        d.PauseText = Ui("Pause", d.transform).AddComponent<Text>();
-        d.fpsText = Ui("Fps", d.transform).AddComponent<Text>();
+        UIDebug d = Host.Ui("Panel_Debug", parent).AddComponent<UIDebug>();
+        d.showText = Host.Ui("Log", d.transform).AddComponent<Text>();
+        d.PauseText = Host.Ui("Pause", d.transform).AddComponent<Text>();
+        d.fpsText = Host.Ui("Fps", d.transform).AddComponent<Text>();
         return d;
     }
 
     static UIPanelControl Scene(bool withDebug)
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
-        GameObject canvas = Ui("Canvas");
+        GameObject canvas = Host.Ui("Canvas");
         if (withDebug) DebugPanel(canvas.transform);
         UIPanelControl pc = canvas.AddComponent<UIPanelControl>();
         pc.prefabs = Prefabs("Panel_Debug", "Panel_Main", "Panel_Gundong", "Panel_Show");
-        pc.panel_center = Ui("center", canvas.transform).transform;
-        pc.panel_centerfront = Ui("centerfront", canvas.transform).transform;
+        pc.panel_center = Host.Ui("center", canvas.transform).transform;
+        pc.panel_centerfront = Host.Ui("centerfront", canvas.transform).transform;
         EngineHost.Frame();
         return pc;
     }
 
     static void Click(string key)
     {
-        GameObject b = Ui("Button_" + key);
+        GameObject b = Host.Ui("Button_" + key);
         b.AddComponent<UIButton>().key = key;
-        ExecuteEvents.Execute(b, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Host.Press(b.transform, ExecuteEvents.pointerClickHandler);
     }
 
     [Fact]
@@ -63,27 +54,13 @@ public class UiPanelTests
         Host.NewScene();
         string dir = Directory.CreateTempSubdirectory("streaming").FullName;
         Application.streamingAssetsPath = dir;
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/pic.jpg";
-        probe.Stop();
-        HttpListener http = new HttpListener();
-        http.Prefixes.Add(url.Replace("pic.jpg", ""));
-        http.Start();
         byte[] image = null;
-        Task.Run(() =>
-        {
-            while (http.IsListening)
-            {
-                HttpListenerContext c = http.GetContext();
-                c.Response.OutputStream.Write(image, 0, image.Length);
-                c.Response.Close();
-            }
-        });
+        string root;
+        HttpListener http = Host.Serve(c => Host.Send(c, image), out root);
         try
         {
             UIPanelControl pc = Scene(true);
-            pc.picUrl = url;
+            pc.picUrl = root + "pic.jpg";
             Assert.True(Host.Logged("开机时间："));
             Assert.Null(pc.panel_centerfront.Find("Panel_Debug"));
             Assert.NotNull(pc.panel_center.Find("Panel_Main"));
@@ -136,7 +113,7 @@ public class UiPanelTests
     public void DebugPanelKeepsTheLogWhileEnabledPausesCleansAndShowsFpsAndMemory()
     {
         Host.NewScene();
-        UIDebug d = DebugPanel(Ui("Canvas").transform);
+        UIDebug d = DebugPanel(Host.Ui("Canvas").transform);
         EngineHost.Frame();
         d.CleanStr();
         UIDebug.Log("first");

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
-using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,34 +9,6 @@ using Xunit;
 // J4: URL fetch (WWW), download with cache and resume (WWWBestHttp), and the pay post, against a server on 127.0.0.1.
 public class UrlTests
 {
-    // An HTTP server on a free port of 127.0.0.1; answer runs on a worker for each request.
-    internal static HttpListener Serve(Action<HttpListenerContext> answer, out string root)
-    {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        root = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-        free.Stop();
-        HttpListener http = new HttpListener();
-        http.Prefixes.Add(root);
-        http.Start();
-        Task.Run(async () =>
-        {
-            while (true)
-            {
-                HttpListenerContext c = await http.GetContextAsync();
-                _ = Task.Run(() => answer(c));
-            }
-        });
-        return http;
-    }
-
-    internal static void Send(HttpListenerContext c, byte[] body, int status = 200)
-    {
-        c.Response.StatusCode = status;
-        c.Response.OutputStream.Write(body, 0, body.Length);
-        c.Response.Close();
-    }
-
     static void StartLua()
     {
         Host.StartLua();
@@ -53,12 +23,12 @@ public class UrlTests
         Host.NewScene();
         byte[] png = new Texture2D(3, 2).EncodeToPNG();
         string root;
-        using HttpListener http = Serve(c =>
+        using HttpListener http = Host.Serve(c =>
         {
             string path = c.Request.Url.AbsolutePath;
-            if (path == "/a.txt") Send(c, new byte[] { 104, 105 });
-            else if (path == "/p.png") Send(c, png);
-            else Send(c, new byte[0], 404);
+            if (path == "/a.txt") Host.Send(c, new byte[] { 104, 105 });
+            else if (path == "/p.png") Host.Send(c, png);
+            else Host.Send(c, new byte[0], 404);
         }, out root);
         StartLua();
         GameObject pic = new GameObject("pic", typeof(RawImage));
@@ -82,7 +52,7 @@ public class UrlTests
         new System.Random(5).NextBytes(body);
         ManualResetEventSlim cut = new ManualResetEventSlim();
         string range = null, root;
-        using HttpListener http = Serve(c =>
+        using HttpListener http = Host.Serve(c =>
         {
             range = c.Request.Headers["Range"];
             if (range == null)
@@ -96,7 +66,7 @@ public class UrlTests
             }
             int from = int.Parse(range.Substring(6).TrimEnd('-'));
             c.Response.AddHeader("Content-Range", "bytes " + from + "-" + (body.Length - 1) + "/" + body.Length);
-            Send(c, body.AsSpan(from).ToArray(), 206);
+            Host.Send(c, body.AsSpan(from).ToArray(), 206);
         }, out root);
         StartLua();
         string url = root + "big file.bin", saved = Path.Combine(Application.persistentDataPath, "big file.bin");
@@ -125,10 +95,10 @@ public class UrlTests
     {
         Host.NewScene();
         string answer = "{\"result\":\"unpaid\"}", posted = null, root;
-        using HttpListener http = Serve(c =>
+        using HttpListener http = Host.Serve(c =>
         {
             posted = c.Request.HttpMethod + " " + new StreamReader(c.Request.InputStream).ReadToEnd();
-            Send(c, System.Text.Encoding.UTF8.GetBytes(answer));
+            Host.Send(c, System.Text.Encoding.UTF8.GetBytes(answer));
         }, out root);
         StartLua();
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -11,34 +10,17 @@ public class WebViewLuaTestSceneTests
     // /page is 200, any other path 404.
     sealed class Site : IDisposable
     {
-        readonly HttpListener http = new HttpListener();
+        readonly HttpListener http;
         readonly List<string> asked = new List<string>();
         public readonly string Root;
 
         public Site()
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            Root = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
-            http.Prefixes.Add(Root);
-            http.Start();
-            Serve();
-        }
-
-        async void Serve()
-        {
-            try
+            http = Host.Serve(c =>
             {
-                while (true)
-                {
-                    HttpListenerContext c = await http.GetContextAsync();
-                    lock (asked) asked.Add(c.Request.RawUrl);
-                    c.Response.StatusCode = c.Request.Url.AbsolutePath == "/page" ? 200 : 404;
-                    c.Response.Close();
-                }
-            }
-            catch (Exception) { }
+                lock (asked) asked.Add(c.Request.RawUrl);
+                Host.Send(c, new byte[0], c.Request.Url.AbsolutePath == "/page" ? 200 : 404);
+            }, out Root);
         }
 
         public bool WasAsked(string part) { lock (asked) return asked.Exists(a => a.Contains(part)); }
