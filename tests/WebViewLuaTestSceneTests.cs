@@ -76,6 +76,7 @@ public class WebViewLuaTestSceneTests
                 BYActivity by = Phone<BYActivity>(RuntimePlatform.Android);
                 PerfMonitorManager.UploadBugAddress[plat] = site.Root + "report";
                 by.gameObject.AddComponent<PerfMonitorManager>()._logLevel = PerfLogLevel.Perf_Error;
+                EngineHost.Frame();
                 by.Load(site.Root + "missing");
                 Assert.True(by.GetComponent<WebViewBehavior>().Visibility);
                 Assert.True(EngineHost.RunUntil(() => site.WasAsked("/report?handle=clientfaultupload&faultid=30006")));
