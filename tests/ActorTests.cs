@@ -1,5 +1,3 @@
-using System.IO;
-using System.IO.Compression;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -40,13 +38,9 @@ public class ActorTests
         return b;
     }
 
-    static AssetBundle Bundle(params string[] entries)
+    static AssetBundle Bundle(string entry)
     {
-        MemoryStream ms = new MemoryStream();
-        using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-            foreach (string e in entries)
-                using (Stream s = zip.CreateEntry(e).Open()) s.Write(new Texture2D(2, 2).EncodeToPNG());
-        return AssetBundle.LoadFromMemory(ms.ToArray());
+        return AssetBundle.LoadFromMemory(Host.Zip(entry, new Texture2D(2, 2).EncodeToPNG()));
     }
 
     [Fact]

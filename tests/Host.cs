@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
@@ -97,5 +98,16 @@ static class Host
     public static void Press<T>(Component c, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
     {
         ExecuteEvents.Execute(c.gameObject, new PointerEventData(EventSystem.current), f);
+    }
+
+    // A zip (an APK or a bundle): entry names and their bytes, in pairs.
+    public static byte[] Zip(params object[] entries)
+    {
+        MemoryStream ms = new MemoryStream();
+        using (ZipArchive z = new ZipArchive(ms, ZipArchiveMode.Create, true))
+            for (int i = 0; i < entries.Length; i += 2)
+                using (Stream s = z.CreateEntry((string)entries[i]).Open())
+                    s.Write((byte[])entries[i + 1]);
+        return ms.ToArray();
     }
 }

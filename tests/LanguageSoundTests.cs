@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,20 +8,10 @@ using Xunit;
 // J8 language packs read from the APK, J9 sound volumes, clips and options.
 public class LanguageSoundTests
 {
-    static byte[] Zip(params object[] entries)
-    {
-        MemoryStream ms = new MemoryStream();
-        using (ZipArchive z = new ZipArchive(ms, ZipArchiveMode.Create, true))
-            for (int i = 0; i < entries.Length; i += 2)
-                using (Stream s = z.CreateEntry((string)entries[i]).Open())
-                    s.Write((byte[])entries[i + 1]);
-        return ms.ToArray();
-    }
-
     // A pack as the game builds it: the text table, a font and a picture (size tells the packs apart).
     static byte[] Pack(string name, int size)
     {
-        return Zip("Language.txt", Encoding.UTF8.GetBytes("key,value\ntitle," + name + " title\n"),
+        return Host.Zip("Language.txt", Encoding.UTF8.GetBytes("key,value\ntitle," + name + " title\n"),
             "font.ttf", new byte[] { 0, 1, 0, 0 }, "flag.png", new Texture2D(size, size).EncodeToPNG());
     }
 
@@ -44,7 +33,7 @@ public class LanguageSoundTests
         Language.La = null;
         LanguageManager.downAsset = string.Empty;
         string apk = Path.Combine(Application.persistentDataPath, "game.apk");
-        File.WriteAllBytes(apk, Zip("assets/languagechinese", Pack("chinese", 2), "assets/languageenglish", Pack("english", 3)));
+        File.WriteAllBytes(apk, Host.Zip("assets/languagechinese", Pack("chinese", 2), "assets/languageenglish", Pack("english", 3)));
         Application.dataPath = apk;
         new GameObject("LanguageManager").AddComponent<LanguageManager>();
         return apk;
@@ -129,7 +118,7 @@ public class LanguageSoundTests
     {
         PlayerPrefs.SetString("SoundVol", sound);
         PlayerPrefs.SetString("MusicVol", music);
-        AssetsBundleControl.AssetsDic["bgm"] = AssetBundle.LoadFromMemory(Zip("bgm/hall.wav", Wav(), "bgm/click.wav", Wav()));
+        AssetsBundleControl.AssetsDic["bgm"] = AssetBundle.LoadFromMemory(Host.Zip("bgm/hall.wav", Wav(), "bgm/click.wav", Wav()));
         AudioSource.playedAtPoint.Clear();
         SoundControl sc = new GameObject("Sound").AddComponent<SoundControl>();
         sc.soundSaveName = "SoundVol";

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.IO.Compression;
 using System.Text;
 using LuaInterface;
 using UnityEngine;
@@ -15,10 +14,7 @@ public class LuaApiTests
     static AssetBundle Bundle(string key, params object[] entries)
     {
         string zip = Path.Combine(Directory.CreateTempSubdirectory("ab").FullName, key + ".u3d");
-        using (ZipArchive z = ZipFile.Open(zip, ZipArchiveMode.Create))
-            for (int i = 0; i < entries.Length; i += 2)
-                using (Stream s = z.CreateEntry((string)entries[i]).Open())
-                    s.Write((byte[])entries[i + 1]);
+        File.WriteAllBytes(zip, Host.Zip(entries));
         return AssetsBundleControl.AssetsDic[key] = AssetBundle.LoadFromFile(zip);
     }
 

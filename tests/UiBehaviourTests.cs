@@ -1,5 +1,3 @@
-using System.IO;
-using System.IO.Compression;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -11,9 +9,7 @@ public class UiBehaviourTests
     // The "bgm" bundle: the click sound, a blank placeholder.
     static AssetBundle Bgm()
     {
-        MemoryStream ms = new MemoryStream();
-        using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true)) zip.CreateEntry("sound_ui_click.wav");
-        return AssetBundle.LoadFromMemory(ms.ToArray());
+        return AssetBundle.LoadFromMemory(Host.Zip("sound_ui_click.wav", new byte[0]));
     }
 
     [Fact]

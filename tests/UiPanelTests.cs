@@ -1,5 +1,4 @@
 using System.IO;
-using System.IO.Compression;
 using System.Net;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -12,10 +11,9 @@ public class UiPanelTests
     // The panel prefabs, blank placeholders in a bundle.
     static GameObject[] Prefabs(params string[] names)
     {
-        MemoryStream ms = new MemoryStream();
-        using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-            foreach (string n in names) zip.CreateEntry("ui/" + n + ".prefab");
-        AssetBundle ab = AssetBundle.LoadFromMemory(ms.ToArray());
+        object[] entries = new object[names.Length * 2];
+        for (int i = 0; i < names.Length; i++) { entries[2 * i] = "ui/" + names[i] + ".prefab"; entries[2 * i + 1] = new byte[0]; }
+        AssetBundle ab = AssetBundle.LoadFromMemory(Host.Zip(entries));
         return System.Array.ConvertAll(names, n => ab.LoadAsset<GameObject>(n));
     }
 
