@@ -1,7 +1,11 @@
 // Stand-in for ToLua's LuaState and LuaFunction: one Lua 5.4 state run by NLua.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
+using NLua.Exceptions;
 using UnityEngine;
 
 namespace LuaInterface
@@ -11,10 +15,60 @@ namespace LuaInterface
         LUA_GCCOLLECT = 2,
     }
 
-    public class LuaState
+    public unsafe class LuaState
     {
         public NLua.Lua lua;
         NLua.LuaFunction setType;
+        static readonly Dictionary<IntPtr, NLua.Lua> states = new Dictionary<IntPtr, NLua.Lua>();
+
+        // As in ToLua, a C# exception met by Lua is a Lua error: KeraLua reaches Lua through LuaGuard.c, which
+        // calls each C# function through Call and raises the error once C# has returned.
+        static LuaState()
+        {
+            Assembly keraLua = typeof(KeraLua.Lua).Assembly;
+            NativeLibrary.Load("lua54", keraLua, null);
+            IntPtr guard = NativeLibrary.Load(Path.Combine(AppContext.BaseDirectory, "libLuaGuard.so"));
+            var init = (delegate* unmanaged<delegate* unmanaged<IntPtr, IntPtr, int*, int>, void>)NativeLibrary.GetExport(guard, "luaguard_init");
+            init(&Call);
+            NativeLibrary.SetDllImportResolver(keraLua, (name, assembly, path) => name == "lua54" ? guard : IntPtr.Zero);
+        }
+
+        // Runs the C# function; its exception, an error NLua raised (*raised) or one NLua left on the main thread
+        // (when Lua called from a coroutine) becomes a message on top of the stack, and -1 tells LuaGuard to raise it.
+        [UnmanagedCallersOnly]
+        static int Call(IntPtr L, IntPtr function, int* raised)
+        {
+            KeraLua.Lua state = KeraLua.Lua.FromIntPtr(L);
+            KeraLua.Lua main = state.MainThread;
+            int top = main.GetTop();
+            object error;
+            try
+            {
+                int n = Marshal.GetDelegateForFunctionPointer<KeraLua.LuaFunction>(function)(L);
+                if (*raised == 0 && (main.Handle == L || main.GetTop() == top))
+                {
+                    return n;
+                }
+                if (*raised != 0)
+                {
+                    state.XMove(main, 1);
+                }
+                error = states[main.Handle].Pop();
+                main.SetTop(top);
+            }
+            catch (Exception e)
+            {
+                error = e;
+            }
+            LuaScriptException luaError = error as LuaScriptException;
+            Exception exception = luaError == null ? error as Exception : luaError.IsNetException ? luaError.InnerException : null;
+            state.Where(1);
+            string where = luaError != null ? luaError.Source : state.ToString(-1);
+            string message = exception != null ? exception.GetType().FullName + ": " + exception.Message
+                : luaError != null ? luaError.Message : Convert.ToString(error);
+            state.PushString(where + message);
+            return -1;
+        }
 
         // Lua's print goes to Unity's log; require also finds modules through LuaFileUtils; a
         // System.Type stored as a global becomes the class itself (luanet.import_type).
@@ -42,6 +96,7 @@ namespace LuaInterface
         {
             lua = new NLua.Lua();
             lua.State.Encoding = Encoding.UTF8;
+            states[lua.State.Handle] = lua;
             const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static;
             lua.RegisterFunction("__print", typeof(LuaState).GetMethod("Print", flags));
             lua.RegisterFunction("__readlua", typeof(LuaState).GetMethod("ReadModule", flags));
