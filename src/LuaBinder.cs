@@ -9,6 +9,7 @@ public static class LuaBinder
     {
         typeof(UnityToLua), typeof(PackageManager), typeof(BuYuLuaProtol), typeof(TestProtol),
         typeof(SocketSend), typeof(LogSystem), typeof(SoundControl), typeof(Vector3), typeof(KeyCode),
+        typeof(PurchaseManager), typeof(XcodeSDK), typeof(QPWX), typeof(WeiXinUtl), typeof(Waiting),
     };
 
     public static void Bind(LuaState L)

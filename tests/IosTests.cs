@@ -13,15 +13,20 @@ public class IosTests : IDisposable
 
     public void Dispose() { LuaFileUtils.Instance = null; }
 
-    // The scene's "_GameObject_" holding the SDK manager and the store, with Lua started.
-    static PurchaseManager NewPhoneScene()
+    // The scene's "_GameObject_" holding the SDK manager and the store, with Lua started; the entry script's
+    // Start runs start.
+    static PurchaseManager NewPhoneScene(string start = "")
     {
         Host.NewScene(RuntimePlatform.IPhonePlayer);
         PurchaseManager.PurchaseManagerInstance = null;
         GameObject go = new GameObject("_GameObject_");
         go.AddComponent<XcodeSDKManager>();
         PurchaseManager pm = go.AddComponent<PurchaseManager>();
-        LuaFileUtils.Instance.AddSearchPath(Application.dataPath + "/Lua/");
+        string entry = Directory.CreateTempSubdirectory("lua").FullName;
+        Directory.CreateDirectory(entry + "/BY");
+        File.WriteAllText(entry + "/BY/UnityToLua.Lua", File.ReadAllText(Application.dataPath + "/Lua/BY/UnityToLua.Lua")
+            + "\nfunction Start() " + start + " end");
+        LuaFileUtils.Instance.AddSearchPath(entry);
         Host.StartLua();
         return pm;
     }
@@ -79,10 +84,10 @@ public class IosTests : IDisposable
     }
 
     [Fact]
-    public void UserDataIsKeptAndNothingIsBought()
+    public void UserDataIsKeptAndNothingIsBoughtFromLua()
     {
-        PurchaseManager pm = NewPhoneScene();
-        XcodeSDK.Instance.SaveData("{\"uid\":42}");
+        PurchaseManager pm = NewPhoneScene("XcodeSDK.Instance:SaveData('{\"uid\":42}') PurchaseManager.PlayerBuyProduct('gems_60')");
+        Assert.Equal("BuyProduct(gems_60)", InternalLastCall());
         Assert.Equal("{\"uid\":42}", XcodeSDK.Instance.GetData());
         // The SDK's init answers with the kept data.
         XcodeSDK.Instance.Init("_GameObject_");
@@ -92,8 +97,6 @@ public class IosTests : IDisposable
         Application.platform = RuntimePlatform.IPhonePlayer;
 
         Assert.False(PurchaseManager.PlayerCanPurchase());
-        PurchaseManager.PlayerBuyProduct("gold6");
-        Assert.Equal("BuyProduct(gold6)", InternalLastCall());
         EngineHost.RunFrames(5);
         Assert.False(Host.Logged("OnIOSPurchesResult"));
     }
