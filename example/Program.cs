@@ -68,7 +68,7 @@ public static class Example
         native.AddComponent<XcodeSDKManager>();
         native.AddComponent<PurchaseManager>();
         native.AddComponent<JavaInterface>();
-        native.AddComponent<QPWX>();
+        new GameObject("QPWX").AddComponent<QPWX>(); // the WeChat plug-in answers the object named as its singleton
 
         Transform canvas = new GameObject("Canvas", typeof(RectTransform)).transform;
         GameObject debug = new GameObject("UIDebug", typeof(RectTransform));

@@ -9,15 +9,17 @@ public class AndroidTests : IDisposable
     public void Dispose() { LuaFileUtils.Instance = null; }
 
 
+    // The start scene's objects, with Lua started here instead of by its loader.
     static QPWX NewPhoneScene()
     {
         Host.NewScene(RuntimePlatform.Android);
         lock (AndroidJavaObject.Calls) AndroidJavaObject.Calls.Clear();
-        new GameObject(AndroidJavaObject.MessageReceiver).AddComponent<JavaInterface>();
-        QPWX wx = new GameObject(AndroidJavaObject.WeChatReceiver).AddComponent<QPWX>();
+        AssetsBundleControl loader = Example.BuildScene(PublishPlatformType.外网_lanbevio, true);
+        UnityEngine.Object.Destroy(loader.gameObject);
         LuaFileUtils.Instance.AddSearchPath(Application.dataPath + "/Lua/");
-        Host.StartLua();
-        return wx;
+        EngineHost.Frame();
+        loader.UTL.InitLua();
+        return UnityEngine.Object.FindObjectOfType<QPWX>();
     }
 
     static bool Called(string method)
@@ -68,7 +70,7 @@ public class AndroidTests : IDisposable
         // A share through the activity, sign-in through the plugin class; WeChat answers both "cancelled".
         wx.Editor2Json("friend", "Url", "http://127.0.0.1/", "Title", "Text", "", "", "", "");
         Assert.True(Called("WeiXin"));
-        wx.Plugins();
+        UnityToLua.luaMgr.DoString("QPWX.instance:Plugins()");
         Assert.True(Called("QP2UNITY.WXCALL"));
         Assert.True(Host.WaitLog("Lua call: OnWeiXinLogin(Fail, -2)"));
 
