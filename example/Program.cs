@@ -1,6 +1,7 @@
 // The host's part of the game, as Unity's player does it: settings, the start scene's objects, then frames.
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
@@ -19,6 +20,8 @@ public static class Example
         Application.dataPath = Path.Combine(root, "Assets");
         Application.persistentDataPath = Path.Combine(root, "example", "run");
         Directory.SetCurrentDirectory(Application.persistentDataPath);
+        if (Application.platform == RuntimePlatform.Android)
+            Application.dataPath = PackApk(Application.streamingAssetsPath, Path.Combine(Application.persistentDataPath, "game.apk"));
         Server.Start(Option(args, "--server", Path.Combine(root, "example", "server")), Port, 0);
         PublishPlatformType publish = (PublishPlatformType)int.Parse(Option(args, "--publish", "2"));
         PointAt(publish, Port);
@@ -97,6 +100,16 @@ public static class Example
         NewChild("Cancel", ask.transform).AddComponent<Button>().onClick.AddListener(loader.Cancel);
         ask.SetActive(false);
         return loader;
+    }
+
+    // On a phone, Application.dataPath is the APK, which holds the packaged files under assets/.
+    public static string PackApk(string from, string apk)
+    {
+        File.Delete(apk);
+        using (ZipArchive zip = ZipFile.Open(apk, ZipArchiveMode.Create))
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+                zip.CreateEntryFromFile(file, "assets/" + Path.GetRelativePath(from, file).Replace('\\', '/'));
+        return apk;
     }
 
     static GameObject NewChild(string name, Transform parent)

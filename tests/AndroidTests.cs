@@ -4,11 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // J14: the Android bridges, as UnityToLua, JavaInterface and QPWX reach the activity stand-in and its answers reach Lua.
-public class AndroidTests : IDisposable
+public class AndroidTests
 {
-    public void Dispose() { LuaFileUtils.Instance = null; }
-
-
     // The start scene's objects, with Lua started here instead of by its loader.
     static QPWX NewPhoneScene()
     {

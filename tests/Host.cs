@@ -35,6 +35,7 @@ static class Host
         Application.dataPath = Path.Combine(Root, "Assets");
         Application.persistentDataPath = Directory.CreateTempSubdirectory("persistent").FullName;
         EngineHost.Reset();
+        LuaInterface.LuaFileUtils.Instance = null; // the search paths and bundles of the last scene's Lua
         lock (Log) Log.Clear();
     }
 

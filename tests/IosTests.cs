@@ -6,12 +6,10 @@ using UnityEngine;
 using Xunit;
 
 // J15: the iOS bridges, as XcodeSDKManager, PurchaseManager, QPWX and btnWXShare reach the "__Internal" stand-in.
-public class IosTests : IDisposable
+public class IosTests
 {
     [DllImport("libInternal.so")]
     static extern string InternalLastCall();
-
-    public void Dispose() { LuaFileUtils.Instance = null; }
 
     // The scene's "_GameObject_" holding the SDK manager and the store, with Lua started; the entry script's
     // Start runs start.

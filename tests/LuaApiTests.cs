@@ -58,12 +58,8 @@ public class LuaApiTests
         Host.NewScene(RuntimePlatform.Android);
         string entry = File.ReadAllText(Path.Combine(Host.Root, "Assets/Lua/BY/UnityToLua.Lua")) + "\nUnityToLua.Log('from bundle')";
         LuaFileUtils.Instance.AddSearchBundle(Bundle("luascripts", "BY/UnityToLua.lua.bytes", Encoding.UTF8.GetBytes(entry)));
-        try
-        {
-            Host.StartLua();
-            Assert.True(Host.Logged("from bundle"));
-        }
-        finally { LuaFileUtils.Instance = null; }
+        Host.StartLua();
+        Assert.True(Host.Logged("from bundle"));
     }
 
     [Fact]

@@ -9,12 +9,15 @@ public class StartTests
     static string assets, iniPath;
 
     // A fresh start: a copy of example/server on a free port, the scene the example builds, an empty AssetsFiles.
-    static AssetsBundleControl Start(bool notUpdate = false, bool changed = false, bool forced = false)
+    // On a phone (Android), the packaged files are read from the APK the example packs.
+    static AssetsBundleControl Start(bool notUpdate = false, bool changed = false, bool forced = false, bool phone = false)
     {
-        Host.NewScene();
+        Host.NewScene(phone ? RuntimePlatform.Android : RuntimePlatform.WindowsEditor);
         Application.dataPath = assets = Directory.CreateTempSubdirectory("data").FullName;
         Copy(Path.Combine(Host.Root, "Assets", "Lua"), Path.Combine(assets, "Lua"));
         Copy(Path.Combine(Host.Root, "Assets", "StreamingAssets"), Application.streamingAssetsPath);
+        if (phone)
+            Application.dataPath = Example.PackApk(Application.streamingAssetsPath, Path.Combine(assets, "game.apk"));
         AssetsBundleControl.AssetsDic.Clear();
         string dir = Directory.CreateTempSubdirectory("server").FullName;
         Copy(Path.Combine(Host.Root, "example", "server"), dir);
@@ -79,6 +82,18 @@ public class StartTests
         Assert.False(Host.Logged("MD5 diff"));
         Assert.Equal(new[] { "bgm", "luascripts", "messagetag" }, new System.Collections.Generic.SortedSet<string>(AssetsBundleControl.AssetsDic.Keys));
         Assert.Contains("bgm.u3d=" + Md5("bgm.u3d"), File.ReadAllText(Path.Combine(assets, "AssetsFiles", "Version.txt")));
+    }
+
+    [Fact]
+    public void OnAPhoneThePackagedFilesAreCopiedFromTheApkThenChecked()
+    {
+        Start(phone: true);
+        Assert.True(LuaStarted());
+        Assert.True(Host.Logged("Version.txt:\nluascripts.u3d="));
+        Assert.False(Host.Logged("version.txt Error"));
+        Assert.True(Host.Logged("Down Assets:bgm.u3d"));
+        Assert.False(Host.Logged("Down Assets:luascripts.u3d"));
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "AssetsFiles", "messagetag.u3d")));
     }
 
     [Fact]
