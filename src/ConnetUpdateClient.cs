@@ -177,6 +177,16 @@ public class ConnectUpdate
         {
             tagplation = "ios";
         }
+        if (string.IsNullOrEmpty(updateWebUrl))
+        {
+            //无网页地址：用socket连接版本服务器（urlWebSG留给RetryGetWebSG）
+            haddone = false;
+            getHead = false;
+            clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            clientSocket.BeginConnect(IP, Port, ConnectCallback, clientSocket);
+            TimeControl.TC.AddTick(CheckConnect, 5f);
+            return;
+        }
         urlWebSG = string.Format("{0}{1}/{2}/{3}/{4}", updateWebUrl, gameid, tagplation, AssetsBundleControl.myBigVersion, AssetsBundleControl.GetCurrentConfig().Market);
         sendHttpGet(urlWebSG);
     }

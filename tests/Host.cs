@@ -63,10 +63,7 @@ static class Host
     // An HTTP server on a free port of 127.0.0.1; answer runs on a worker for each request.
     public static HttpListener Serve(Action<HttpListenerContext> answer, out string root)
     {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        root = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-        free.Stop();
+        root = "http://127.0.0.1:" + FreePort() + "/";
         HttpListener http = new HttpListener();
         http.Prefixes.Add(root);
         http.Start();
@@ -79,6 +76,15 @@ static class Host
             }
         });
         return http;
+    }
+
+    public static int FreePort()
+    {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        return port;
     }
 
     public static void Send(HttpListenerContext c, byte[] body, int status = 200)
