@@ -20,8 +20,7 @@ public static class Example
         Application.dataPath = Path.Combine(root, "Assets");
         Application.persistentDataPath = Path.Combine(root, "example", "run");
         Directory.SetCurrentDirectory(Application.persistentDataPath);
-        if (Application.platform == RuntimePlatform.Android)
-            Application.dataPath = PackApk(Application.streamingAssetsPath, Path.Combine(Application.persistentDataPath, "game.apk"));
+        PackApk(Application.persistentDataPath);
         Server.Start(Option(args, "--server", Path.Combine(root, "example", "server")), Port, 0);
         PublishPlatformType publish = (PublishPlatformType)int.Parse(Option(args, "--publish", "2"));
         PointAt(publish, Port);
@@ -102,14 +101,18 @@ public static class Example
         return loader;
     }
 
-    // On a phone, Application.dataPath is the APK, which holds the packaged files under assets/.
-    public static string PackApk(string from, string apk)
+    // On a phone, Application.dataPath is the APK, which holds the packaged files under assets/: on Android the
+    // host packs the StreamingAssets into dir/game.apk and makes it the data path.
+    public static void PackApk(string dir)
     {
+        if (Application.platform != RuntimePlatform.Android)
+            return;
+        string from = Application.streamingAssetsPath, apk = Path.Combine(dir, "game.apk");
         File.Delete(apk);
         using (ZipArchive zip = ZipFile.Open(apk, ZipArchiveMode.Create))
             foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
                 zip.CreateEntryFromFile(file, "assets/" + Path.GetRelativePath(from, file).Replace('\\', '/'));
-        return apk;
+        Application.dataPath = apk;
     }
 
     static GameObject NewChild(string name, Transform parent)

@@ -16,8 +16,7 @@ public class StartTests
         Application.dataPath = assets = Directory.CreateTempSubdirectory("data").FullName;
         Copy(Path.Combine(Host.Root, "Assets", "Lua"), Path.Combine(assets, "Lua"));
         Copy(Path.Combine(Host.Root, "Assets", "StreamingAssets"), Application.streamingAssetsPath);
-        if (phone)
-            Application.dataPath = Example.PackApk(Application.streamingAssetsPath, Path.Combine(assets, "game.apk"));
+        Example.PackApk(assets);
         AssetsBundleControl.AssetsDic.Clear();
         string dir = Directory.CreateTempSubdirectory("server").FullName;
         Copy(Path.Combine(Host.Root, "example", "server"), dir);
