@@ -210,6 +210,7 @@ public class AssetsBundleControl : MonoBehaviour {
     {
 		string[] FilesLists = null;
 		int LocalGameVersion = PlayerPrefs.GetInt ("GameVersion");
+		int newGameVersion = myBigVersion;	//-1 once a file fails to copy, so the next start copies again
 		UIDebug.Log ("包版本号为：" + myBigVersion + "本地版本号为：" + LocalGameVersion);
 
         if (myBigVersion > LocalGameVersion) {
@@ -231,13 +232,13 @@ public class AssetsBundleControl : MonoBehaviour {
                         }
                         File.Copy (Application.streamingAssetsPath + "/" + value [0], AssetsPath + "/" + value [0], true);
                     } catch (Exception e) {
-                        PlayerPrefs.SetInt ("GameVersion", -1);
+                        newGameVersion = -1;
                         UIDebug.LogError ("version.txt Error:" + e.ToString ());
                     }
                 }
 
 				File.WriteAllText (versionpath, MethodLibrary.ArrayToString (FilesLists));
-                PlayerPrefs.SetInt ("GameVersion", myBigVersion);
+                PlayerPrefs.SetInt ("GameVersion", newGameVersion);
                 break;
             case RuntimePlatform.Android:
                 WWW inifilewww = new WWW (FilesPath + "Version.txt");    //streamingAssetsPath
@@ -272,12 +273,13 @@ public class AssetsBundleControl : MonoBehaviour {
                             }
                             else
                             {
+                                newGameVersion = -1;
                                 UIDebug.LogError(inifilewww.error);
                             }
                         }
                         catch (Exception e)
                         {
-                            PlayerPrefs.SetInt("GameVersion", -1);
+                            newGameVersion = -1;
                             UIDebug.LogError(e.ToString());
                         }
                         inifilewww.Dispose();
@@ -285,7 +287,7 @@ public class AssetsBundleControl : MonoBehaviour {
                     }
 
                     File.WriteAllText(versionpath, MethodLibrary.ArrayToString(FilesLists));
-                    PlayerPrefs.SetInt("GameVersion", myBigVersion);
+                    PlayerPrefs.SetInt("GameVersion", newGameVersion);
                 }
                 else
                 {
@@ -490,6 +492,7 @@ public class AssetsBundleControl : MonoBehaviour {
 				MyIniFile.GetSectionsValue (inifileStrs, "Option", "VersionUrl", ref versionUrl);
 				if (string.IsNullOrEmpty (versionUrl)) {
 					Debug.LogError ("本地ini读取出错，结束游戏， 或重新下载ini文件");
+					request.Dispose ();
 					yield break;
 				}
 			} else {
@@ -511,6 +514,7 @@ public class AssetsBundleControl : MonoBehaviour {
 						askPanel.SetActive (true);
 						askPanel.transform.FindChild ("Message").GetComponent<Text> ().text = GetMessageTip (TipEnum.INSTALL);
 						Debug.LogWarning ("安装APK包");
+						request.Dispose ();
 						yield break;
 					}
 					Rtype = RetryType.dowloadVersion;
@@ -527,6 +531,7 @@ public class AssetsBundleControl : MonoBehaviour {
 					askPanel.SetActive (true);
 					askPanel.transform.FindChild ("Message").GetComponent<Text> ().text = string.Format (GetMessageTip (TipEnum.NEWVERSION), myBigVersion, BigVersion, ApkSize);
 					Debug.LogWarning ("更新版本");
+					request.Dispose ();
 					yield break;
 				} else {//已是最新版本，删除本游戏的旧APK
 					Debug.LogWarning ("删除旧APK版本, 除最新版以外的其它本游戏APK");
@@ -549,6 +554,7 @@ public class AssetsBundleControl : MonoBehaviour {
 					Rtype = RetryType.dowloadVersion;
 					askPanel.SetActive(true);
 					askPanel.transform.FindChild ("Message").GetComponent<Text> ().text = string.Format (GetMessageTip (TipEnum.NEWVERSION), myBigVersion, BigVersion, ApkSize);
+					request.Dispose ();
 					yield break;
 				}
 			}
@@ -571,6 +577,7 @@ public class AssetsBundleControl : MonoBehaviour {
 				askPanel.SetActive (true);
 				askPanel.transform.FindChild ("Message").GetComponent<Text> ().text = string.Format (GetMessageTip (TipEnum.ERROR), assetsUrl);
 				Debug.LogError ("下载出错，结束游戏");
+				request.Dispose ();
 				yield break;
 			}
 		}
@@ -602,13 +609,13 @@ public class AssetsBundleControl : MonoBehaviour {
 		UnityToLua.monitor.Start (PerfMonitor.FaultID.INFO_UPDATE_CHECK,
 			string.Format ("更新过程校验-大版本:连接地址={0}, 版本号={1}, 包大小={2}KB, ", versionUrl, myBigVersion + "." + myAssetsVersion, ApkSize), string.Empty, ApkSize + 2000);
 		if (progressMes != null) {
-			progressMes.text = string.Format (GetMessageTip (TipEnum.DOWNLOAD), apkName, downloadLength);
+			progressMes.text = string.Format (GetMessageTip (TipEnum.DOWNLOAD), apkName, downloadLength / 1024);
 		}
 		requestDownload = CreateLargeFileHTTPRequest (newVersionUrl, hostname);
 		requestDownload.Send ();
 		yield return StartCoroutine (requestDownload);
 
-		if (requestDownload.State != HTTPRequestStates.Finished) {
+		if (requestDownload.State != HTTPRequestStates.Finished || !requestDownload.Response.IsSuccess) {
 			if (requestDownload.State != HTTPRequestStates.Aborted) {
 				UnityToLua.monitor.End (PerfMonitor.FaultID.INFO_UPDATE_CHECK,
 					string.Format ("描述={0}, ", status), true, string.Empty);
@@ -923,7 +930,7 @@ public class AssetsBundleControl : MonoBehaviour {
 		int lastIndex = url.LastIndexOf ("/") + 1;
 		string downFileTempName = url.Substring (lastIndex, url.Length - lastIndex);
 		if (Rtype == RetryType.dowloadAssets) {
-			int indexm = downFileTempName.IndexOf ("_");
+			int indexm = downFileTempName.LastIndexOf ("_");
 			int indexPoint = downFileTempName.LastIndexOf (".");
 			string assetsName = downFileTempName.Substring (0, indexm);
 			string fileType = downFileTempName.Substring (indexPoint);

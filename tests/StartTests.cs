@@ -9,8 +9,8 @@ public class StartTests
     static string assets, iniPath;
 
     // A fresh start: a copy of example/server on a free port, the scene the example builds, an empty AssetsFiles.
-    // On a phone (Android), the packaged files are read from the APK the example packs.
-    static AssetsBundleControl Start(bool notUpdate = false, bool changed = false, bool forced = false, bool phone = false)
+    // On a phone (Android), the packaged files are read from the APK the example packs; edit changes the server's files.
+    static AssetsBundleControl Start(bool notUpdate = false, bool changed = false, bool forced = false, bool phone = false, System.Action<string> edit = null)
     {
         Host.NewScene(phone ? RuntimePlatform.Android : RuntimePlatform.WindowsEditor);
         Application.dataPath = assets = Directory.CreateTempSubdirectory("data").FullName;
@@ -32,7 +32,8 @@ public class StartTests
         }
         File.WriteAllText(iniPath, ini);
         if (forced)
-            File.WriteAllText(answer, File.ReadAllText(answer).Replace("\"forceHotfix\": false", "\"forceHotfix\": true"));
+            Replace(answer, "\"forceHotfix\": false", "\"forceHotfix\": true");
+        edit?.Invoke(dir);
         Example.PointAt(PublishPlatformType.外网_lanbevio, port);
         return Example.BuildScene(PublishPlatformType.外网_lanbevio, notUpdate);
     }
@@ -45,6 +46,11 @@ public class StartTests
             Directory.CreateDirectory(Path.GetDirectoryName(to));
             File.Copy(f, to);
         }
+    }
+
+    static void Replace(string file, string from, string to)
+    {
+        File.WriteAllText(file, File.ReadAllText(file).Replace(from, to));
     }
 
     static string Entry(string ini, string key)
@@ -134,5 +140,29 @@ public class StartTests
         Assert.True(LuaStarted());
         Assert.False(Host.Logged("Download ini OK"));
         Assert.Equal(new[] { "luascripts", "messagetag" }, new System.Collections.Generic.SortedSet<string>(AssetsBundleControl.AssetsDic.Keys));
+    }
+
+    [Fact]
+    public void ABundleNameWithAnUnderscoreIsSavedAndLoadedUnderThatName()
+    {
+        Start(edit: dir =>
+        {
+            string android = Path.Combine(dir, "update", "Android") + "/";
+            File.Move(android + "bgm_1.u3d", android + "b_gm_1.u3d");
+            Replace(android + "AssetsList_1.ini", "bgm_1", "b_gm_1");
+        });
+        Assert.True(LuaStarted());
+        Assert.True(AssetsBundleControl.AssetsDic.ContainsKey("b_gm"));
+        Assert.True(File.Exists(Path.Combine(assets, "AssetsFiles", "b_gm.u3d")));
+    }
+
+    [Fact]
+    public void ANewVersionMissingOnTheServerIsAnErrorNotAnInstall()
+    {
+        AssetsBundleControl loader = Start(phone: true, edit: dir => Replace(Path.Combine(dir, "api", "117", "android", "1", "10000"), "\"bigVer\": 1", "\"bigVer\": 2"));
+        Text message = loader.askPanel.transform.Find("Message").GetComponent<Text>();
+        Assert.True(EngineHost.RunUntil(() => message.text.StartsWith("有新版本"), 20f));
+        Press(loader, "Retry");
+        Assert.True(EngineHost.RunUntil(() => message.text.StartsWith("错误"), 20f));
     }
 }
