@@ -180,7 +180,10 @@ public class ClientConnect {
         {
             object[] param = { isAppQuit };
             UnityToLua.CallLua("OnDisconnect", param); //断开连接调用;
-            clientSocket.Disconnect(true);
+            if (clientSocket.Connected)
+            {
+                clientSocket.Disconnect(true);
+            }
             clientSocket.Close();
 
             UIDebug.Log("已经成功断开连接。By GameConnect, isAppQuit:"+isAppQuit);

@@ -81,7 +81,7 @@ public class ConnectUpdate
         // 监测记录一下
         UnityToLua.monitor.Start(PerfMonitor.FaultID.INFO_VERSION_CHECK,
             string.Format("更新版本校验:连接地址={0}, ", url), string.Empty, 0L);
-        var rareUrl = new Uri(url);
+        var rareUrl = new Uri(newUrl);
 
         var httpRequest = new BestHTTP.HTTPRequest(rareUrl, (req, rsp) =>
         {
@@ -279,7 +279,13 @@ public class ConnectUpdate
             {
                 return;
             }
-            lLen += clientSocket.EndReceive(aResult);
+            int received = clientSocket.EndReceive(aResult);
+            if (received == 0) //服务器已断开
+            {
+                DisConnect();
+                return;
+            }
+            lLen += received;
             if (lLen == 2)
             {
                 getHead = true;
@@ -314,7 +320,13 @@ public class ConnectUpdate
                 return;
             }
             var data = asyncConnect.AsyncState as SocketData;
-            data.nowSize += clientSocket.EndReceive(asyncConnect);
+            int received = clientSocket.EndReceive(asyncConnect);
+            if (received == 0 && data.bodySize > 0) //服务器已断开
+            {
+                DisConnect();
+                return;
+            }
+            data.nowSize += received;
             if (data.nowSize == data.bodySize)
             {
                 if (data.bodySize > 0)
@@ -377,7 +389,10 @@ public class ConnectUpdate
     {
         if (clientSocket != null)
         {
-            clientSocket.Disconnect(true);
+            if (clientSocket.Connected)
+            {
+                clientSocket.Disconnect(true);
+            }
             clientSocket.Close();
             Debug.Log("已经成功断开连接。 By ConnectedUpdate");
         }

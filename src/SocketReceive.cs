@@ -36,8 +36,8 @@ public class SocketReceive {
 
     private static void DoDistribution(byte[] data)
     {
-        //空包检查;
-        if (data == null || data.Length < 2) return;
+        //空包检查: 不足一个HEAD_BASE的包丢弃;
+        if (data == null || data.Length < headLength) return;
 
         //--截取HEAD_BASE结构体长度给byte[] arr变量
         byte[] head = new byte[headLength];
@@ -49,6 +49,7 @@ public class SocketReceive {
                 Debug.Log("recive a old message:" + myHead.nCommand);
                 break;
             case SocketDefine.CMD_GAME_DATA: //游戏消息
+                if (data.Length < nGDHLength) break; //不足游戏消息头的包丢弃
                 byte[] headdata=new byte[nGDHLength];
                 System.Buffer.BlockCopy(data, 0, headdata, 0, headdata.Length);
                 GameDataHeader gdh = GetGameDataHeader(headdata);
