@@ -64,15 +64,19 @@ public class Language
         return null;
     }
 
-    public void SetLanguage(AssetBundle nowAsset)
+    public void SetLanguage(AssetBundle nowAsset, string assetName)
     {
-        // The first pack stored under a name is kept; a later pack for the same name is not
-        // cached.
-        if (!assetsDic.ContainsKey(nowassetName))
+        // Each pack is cached under the name it was loaded for. The first pack stored under a name
+        // is kept; a later pack for the same name is not cached. A pack that is no longer the
+        // chosen language is only cached.
+        if (!assetsDic.ContainsKey(assetName))
         {
-            assetsDic.Add(nowassetName, nowAsset);
+            assetsDic.Add(assetName, nowAsset);
         }
-       
+        if (assetName != nowassetName)
+        {
+            return;
+        }
 
 
         fonts = nowAsset.LoadAsset("font", typeof(Font)) as Font;
@@ -80,12 +84,16 @@ public class Language
         languageDic.Clear();
         TextAsset ta = nowAsset.LoadAsset("Language", typeof(TextAsset)) as TextAsset;
         // The first row is a header and skipped; each other row is "key,value", so a value holding
-        // a comma is cut at it and a duplicate key throws.
+        // a comma is cut at it, a row without a comma is skipped and a later duplicate key wins.
         string[] Language = ta.text.Trim().Split("\n"[0]);
         for (int i = 1; i < Language.Length; i++)
         {
-            string[] nowLanguage = Language[i].Split(',');
-            languageDic.Add(nowLanguage[0], nowLanguage[1]);
+            string[] nowLanguage = Language[i].TrimEnd('\r').Split(',');
+            if (nowLanguage.Length < 2)
+            {
+                continue;
+            }
+            languageDic[nowLanguage[0]] = nowLanguage[1];
         }
         RefreshNow();
     }
@@ -95,7 +103,7 @@ public class Language
         nowassetName = assetName;
         if (assetsDic.ContainsKey(assetName))
         {
-            SetLanguage(assetsDic[assetName]);
+            SetLanguage(assetsDic[assetName], assetName);
         }
         else
         {

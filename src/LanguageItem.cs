@@ -58,9 +58,7 @@ public class LanguageItem : MonoBehaviour
             return;
         }
 
-        // Only fonts is checked here, so CFont set on an object without a Text fails at the font
-        // assignment.
-        if (Language.La.fonts != null && CFont)
+        if (myText != null && Language.La.fonts != null && CFont)
         {
             myText.font = Language.La.fonts;
         }

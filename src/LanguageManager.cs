@@ -41,12 +41,12 @@ public class LanguageManager : MonoBehaviour
         if (downAsset != string.Empty && !isLoading)
         {
             isLoading = true;
-            StartCoroutine(LoadAssets(AssetsPath + "language"+downAsset));
+            StartCoroutine(LoadAssets(AssetsPath + "language"+downAsset, downAsset));
             downAsset = string.Empty;
         }
     }
 
-    IEnumerator LoadAssets(string url)
+    IEnumerator LoadAssets(string url, string assetName)
     {
         string newUrl;
         string hostname;
@@ -63,12 +63,21 @@ public class LanguageManager : MonoBehaviour
         yield return languageAsset;
         if (!string.IsNullOrEmpty(languageAsset.error))
         {
+            languageAsset.Dispose();
             isLoading = false;
             yield break;
         }
         if (languageAsset.isDone)
         {
-            Language.La.SetLanguage(languageAsset.assetBundle);
+            // A pack that cannot be read is logged, and the next pack still loads.
+            try
+            {
+                Language.La.SetLanguage(languageAsset.assetBundle, assetName);
+            }
+            catch (System.Exception e)
+            {
+                Debug.LogError(e.ToString());
+            }
         }
         languageAsset.Dispose();
 

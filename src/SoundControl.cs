@@ -85,6 +85,9 @@ public class SoundControl : MonoBehaviour {
 	}
 	public static void SetBackMusicVolume(float _num){
 		musicVolume = CValue(_num);
+		if(AS != null){
+			AS.volume = musicVolume;
+		}
 	}
 	/// <summary>
 	/// Keeps every volume in 0..1.

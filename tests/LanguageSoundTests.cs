@@ -9,9 +9,9 @@ using Xunit;
 public class LanguageSoundTests
 {
     // A pack as the game builds it: the text table, a font and a picture (size tells the packs apart).
-    static byte[] Pack(string name, int size)
+    static byte[] Pack(string name, int size, string table = null)
     {
-        return Host.Zip("Language.txt", Encoding.UTF8.GetBytes("key,value\ntitle," + name + " title\n"),
+        return Host.Zip("Language.txt", Encoding.UTF8.GetBytes(table ?? "key,value\ntitle," + name + " title\n"),
             "font.ttf", new byte[] { 0, 1, 0, 0 }, "flag.png", new Texture2D(size, size).EncodeToPNG());
     }
 
@@ -27,13 +27,13 @@ public class LanguageSoundTests
     }
 
     // The phone: Application.dataPath is the APK, holding the packs under assets/.
-    static string Phone()
+    static string Phone(byte[] chinese = null, string englishTable = null)
     {
         Host.NewScene(RuntimePlatform.Android);
         Language.La = null;
         LanguageManager.downAsset = string.Empty;
         string apk = Path.Combine(Application.persistentDataPath, "game.apk");
-        File.WriteAllBytes(apk, Host.Zip("assets/languagechinese", Pack("chinese", 2), "assets/languageenglish", Pack("english", 3)));
+        File.WriteAllBytes(apk, Host.Zip("assets/languagechinese", chinese ?? Pack("chinese", 2), "assets/languageenglish", Pack("english", 3, englishTable)));
         Application.dataPath = apk;
         new GameObject("LanguageManager").AddComponent<LanguageManager>();
         return apk;
@@ -92,6 +92,28 @@ public class LanguageSoundTests
         Language.La.ChangeLanguage("chinese");
         Assert.Equal("chinese title", text.text);
         Assert.Equal(string.Empty, LanguageManager.downAsset);
+    }
+
+    [Fact]
+    public void APackWithoutATableIsLoggedAndTheNextSkipsRowsWithoutAComma()
+    {
+        Phone(Host.Zip("font.ttf", new byte[] { 0, 1, 0, 0 }), "key,value\n\nnote\ntitle,english title\n");
+        Text text = Label("title");
+        Assert.True(EngineHost.RunUntil(() => Host.Logged("NullReferenceException")));
+        Language.La.ChangeLanguage("english");
+        Assert.True(EngineHost.RunUntil(() => text.text == "english title"));
+    }
+
+    [Fact]
+    public void APackLoadedAfterASwitchIsCachedUnderItsOwnName()
+    {
+        Phone();
+        Text text = Label("title");
+        EngineHost.Frame();
+        Language.La.ChangeLanguage("english");
+        Assert.True(EngineHost.RunUntil(() => text.text == "english title"));
+        Language.La.ChangeLanguage("chinese");
+        Assert.Equal("chinese title", text.text);
     }
 
     [Fact]
@@ -157,10 +179,11 @@ public class LanguageSoundTests
     public void VolumesAreClampedAndMutedSoundsAreSkipped()
     {
         Host.NewScene();
-        Sound("5", "-1");
+        SoundControl sc = Sound("5", "-1");
         EngineHost.Frame();
         Assert.Equal(1f, SoundControl.soundVolume);
         Assert.Equal(0f, SoundControl.musicVolume);
+        Assert.Equal(0f, sc.GetComponent<AudioSource>().volume);
         SoundControl.SetBackMusicVolume(2f);
         Assert.Equal(1f, SoundControl.musicVolume);
 
