@@ -46,6 +46,7 @@ public class UIPanelControl : MonoBehaviour
         {
             GameObject client = new GameObject();
             client.isStatic=true;
+            client.AddComponent<ClientObject>();
         }
 
         UIDebug du = null;
@@ -100,6 +101,11 @@ public class UIPanelControl : MonoBehaviour
         string filePath = Application.streamingAssetsPath;
         WWW www = new WWW(picUrl);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            UIDebug.Log("DownLoadError::" + www.error);
+            yield break;
+        }
 
         try
         {

@@ -336,19 +336,24 @@ public class UnityToLua : MonoBehaviour
            try
            {
                 tempr = temp.GetComponent<RectTransform>();
+                if (tempr == null)
+                {
+                    return temp;
+                }
            }
            catch (Exception e)
            {
-                // When the object cannot be used as a RectTransform, it is returned as it is,
-                // without a parent or a transform being applied.
+                // When the object has no RectTransform or is no GameObject, it is returned as it
+                // is, without a parent or a transform being applied.
                 return temp;
            }
         }
-        // Parents are cached by their path on first use. GameObject.Find only sees active objects.
-        // A cached Transform that has since been destroyed stays in the cache.
-        if (!parentsDic.ContainsKey(parentpath))
+        // Parents are cached by their path on first use, and looked up again once destroyed.
+        // GameObject.Find only sees active objects: with no such parent the object stays at the root.
+        if (!parentsDic.ContainsKey(parentpath) || parentsDic[parentpath] == null)
         {
-            parentsDic.Add(parentpath, GameObject.Find(parentpath).transform);
+            GameObject parent = GameObject.Find(parentpath);
+            parentsDic[parentpath] = parent == null ? null : parent.transform;
         }
         tempr.transform.SetParent(parentsDic[parentpath], worldPositionStays);
         // point, scale and rotaion are strings parsed by StrToVec3. The position is applied as an
@@ -439,7 +444,8 @@ public class UnityToLua : MonoBehaviour
     IEnumerator TickNotify(int key)
     {
         // The tick may be unregistered during the wait. The try block covers the lookups that
-        // would then throw, so the notification is simply dropped.
+        // would then throw, so the notification is simply dropped. An error in Lua is logged, and
+        // the tick then ends or goes on as after a call.
         if (m_dictTicks.ContainsKey(key))
         {
             m_dictTicks[key].bExcuted = true;
@@ -456,8 +462,20 @@ public class UnityToLua : MonoBehaviour
                     m_dictTicks[key].bExcuted = false;
                 }
             }
-            catch
+            catch (Exception e)
             {
+                if (m_dictTicks.ContainsKey(key))
+                {
+                    Debug.LogError(e.ToString());
+                    if (m_dictTicks[key].bOnce)
+                    {
+                        m_dictTicks.Remove(key);
+                    }
+                    else
+                    {
+                        m_dictTicks[key].bExcuted = false;
+                    }
+                }
             }
         }
     }
@@ -889,14 +907,17 @@ public class UnityToLua : MonoBehaviour
         request.Method = "POST";
         request.ContentType = "application/x-www-form-urlencoded";
 
-        System.IO.Stream writer = request.GetRequestStream();
-        writer.Write(postData, 0, postData.Length);
-        writer.Close();
+        using (System.IO.Stream writer = request.GetRequestStream())
+        {
+            writer.Write(postData, 0, postData.Length);
+        }
 
-        System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)request.GetResponse();
-        System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
-        string result = reader.ReadToEnd();
-        reader.Close();
+        string result;
+        using (System.Net.HttpWebResponse response = (System.Net.HttpWebResponse)request.GetResponse())
+        using (System.IO.StreamReader reader = new System.IO.StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8))
+        {
+            result = reader.ReadToEnd();
+        }
         Debug.LogError("支付返回数据:" + result);
         // Lua gets the raw response together with orderId. orderId is empty when the JSON has no
         // such key.
@@ -925,9 +946,8 @@ public class UnityToLua : MonoBehaviour
         if (isHttpGet)
         {
             WWW www = new WWW(st.URL);
-            // Progress is keyed by URL, so two requests for the same URL at once would collide in
-            // Dictionary.Add.
-            UrlProgress.Add(www.url, new UrlProgInfo(www, null));
+            // Progress is keyed by URL: a second request for the same URL at once takes its entry.
+            UrlProgress[www.url] = new UrlProgInfo(www, null);
             yield return www;
             UrlProgress.Remove(www.url);
             if (www.isDone && string.IsNullOrEmpty(www.error))
@@ -960,7 +980,7 @@ public class UnityToLua : MonoBehaviour
         else   
         {
             WWWBestHttp www = new WWWBestHttp(st.URL);
-            UrlProgress.Add(st.URL, new UrlProgInfo(null, www));
+            UrlProgress[st.URL] = new UrlProgInfo(null, www);
             yield return StartCoroutine(www);
             UrlProgress.Remove(st.URL);
             if (www.isDone && string.IsNullOrEmpty(www.error))

@@ -67,15 +67,16 @@ public class LuaApiTests
     {
         Host.NewScene();
         Host.StartLua();
-        Lua(@"n = {} function TickNotify(id, once) n[id] = (n[id] or 0) + 1 end
-              U.RegsiterTick(41, 0.1, true) U.RegsiterTick(42, 0.1, false) U.RegsiterTick(43, 0.1, false)");
+        Lua(@"n = {} function TickNotify(id, once) n[id] = (n[id] or 0) + 1 if id == 44 then error('tick') end end
+              U.RegsiterTick(41, 0.1, true) U.RegsiterTick(42, 0.1, false) U.RegsiterTick(43, 0.1, false) U.RegsiterTick(44, 0.1, false)");
         EngineHost.RunFrames(3);
         Assert.True(UnityToLua.UnRegsiterTick(43));
         EngineHost.RunFrames(60);
-        Assert.True(UnityToLua.UnRegsiterTick(42));
+        Assert.True(UnityToLua.UnRegsiterTick(42) && UnityToLua.UnRegsiterTick(44));
         Assert.False(UnityToLua.UnRegsiterTick(41));
-        Lua("once, every, dropped = n[41], n[42], n[43]");
+        Lua("once, every, dropped, failing = n[41], n[42], n[43], n[44]");
         Assert.Equal(1, Convert.ToInt32(V("once")));
+        Assert.InRange(Convert.ToInt32(V("failing")), 5, 12);
         Assert.InRange(Convert.ToInt32(V("every")), 5, 12);
         Assert.Null(V("dropped"));
     }
@@ -113,6 +114,13 @@ public class LuaApiTests
         Assert.True(a.GetInteger("i") == 3 && a.GetBool("b") && a.GetBool("t"));
         EngineHost.Frame();
         Assert.True(g == null);
+
+        // A destroyed parent is looked up again; with no parent at all the object stays at the root.
+        UnityEngine.Object.Destroy(root.gameObject);
+        EngineHost.Frame();
+        root = Path3("Res/Root");
+        Lua("q = U.CreatResouce('ui/Panel', 'Res/Root', '0,0,0', '1,1,1', '0,0,0') m = U.CreatResouce('ui/Panel', 'No/Root', '0,0,0', '1,1,1', '0,0,0')");
+        Assert.True(((GameObject)V("q")).transform.parent == root && ((GameObject)V("m")).transform.parent == null);
     }
 
     [Fact]

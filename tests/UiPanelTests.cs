@@ -99,6 +99,7 @@ public class UiPanelTests
     {
         Host.NewScene();
         UIPanelControl pc = Scene(false);
+        Assert.NotNull(Object.FindObjectOfType<ClientObject>());
         Assert.NotNull(pc.panel_centerfront.Find("Panel_Debug"));
         foreach (string key in new[] { "gundong", "message", "start", "show" }) Click(key);
         EngineHost.Frame();

@@ -35,9 +35,11 @@ public class UrlTests
         string got = null;
 
         UnityToLua.GetFromURL(root + "a.txt", "onText", null, "");
+        UnityToLua.GetFromURL(root + "a.txt", "onSameText", null, "");
         UnityToLua.GetFromURL(root + "x.txt", "onMissing", null, "");
         UnityToLua.GetFromURLAction(root + "p.png", www => got = www.error ?? www.url, pic, "");
         Assert.True(Host.WaitLog("onText error=nil size=2"));
+        Assert.True(Host.WaitLog("onSameText error=nil size=2"));
         Assert.True(Host.WaitLog("onMissing error=404 Not Found"));
         Assert.True(EngineHost.RunUntil(() => got != null));
         Assert.Equal(root + "p.png", got);
