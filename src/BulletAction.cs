@@ -88,8 +88,9 @@ void OnTriggerEnter(Collider hit)
                 UnityToLua.CallLua(LuaFuc, my.name, hit.gameObject);
             }
         }
-        catch
+        catch (System.Exception e)
         {
+            Debug.LogError(e.ToString());
         }
         TargObj = null;
         FA = null;

@@ -47,6 +47,7 @@ public class FishAction : MonoBehaviour, IPointerClickHandler, IPointerDownHandl
         if (clickdis > 0)
         {
             UnityToLua.CallLua("OnDoubleClickFish", int.Parse(my.name), gameObject);
+            clickdis = 0;
         }
         else
         {

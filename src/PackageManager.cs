@@ -30,9 +30,8 @@ public class PackageManager : MonoBehaviour
             {
                 if (packobj[i] != null)
                 {
-                    // activeInHierarchy being false counts as free, so hidden or inactive-parent
-                    // objects are reused too.
-                    if (packobj[i].name.Equals(_name) && !packobj[i].gameObject.activeInHierarchy && packobj[i].gameObject)
+                    // An object set inactive counts as free; one in use under a hidden parent does not.
+                    if (packobj[i].name.Equals(_name) && !packobj[i].gameObject.activeSelf && packobj[i].gameObject)
                     {
                         return packobj[i];
                     }

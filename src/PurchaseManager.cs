@@ -128,6 +128,7 @@ public class PurchaseManager : MonoBehaviour {
 
         //将图片写入文件
         byte[] bytes = mTexture.EncodeToPNG();
+        Destroy(mTexture);
         string filename =Application.persistentDataPath+"/iosImg.png";
         System.IO.File.WriteAllBytes(filename, bytes);
         Debug.Log(string.Format("成功截屏:{0}", filename));

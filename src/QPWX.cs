@@ -87,11 +87,12 @@ public class QPWX : AndroidBehaviour<QPWX> {
 		// Other platforms, such as the editor, send nothing.
 		if (Application.platform == RuntimePlatform.Android) {
 			
-			AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-			// Calls a method named WeiXin on the current Android activity, which must exist in the
-			// native code.
-			jo.Call("WeiXin", QPJson);
+			using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity")) {
+				// Calls a method named WeiXin on the current Android activity, which must exist in the
+				// native code.
+				jo.Call("WeiXin", QPJson);
+			}
 
 		} else if (Application.platform == RuntimePlatform.IPhonePlayer) {
 			Unity2OC (QPJson);

@@ -91,8 +91,8 @@ public sealed class WWWBestHttp : IEnumerator,IDisposable,IEnumerator<HTTPReques
 	}
 
 	private void AutoChooseDownloadMode(bool useCache){
-		//切换 -> 无扩展名或.ini文件不用缓存
-		bool hasExtention=downFileName.Contains(".") && !downFileName.Contains(".ini") && !downFileName.Contains("*.txt");
+		//切换 -> 无扩展名或.ini、.txt文件不用缓存
+		bool hasExtention=downFileName.Contains(".") && !downFileName.Contains(".ini") && !downFileName.Contains(".txt");
 		if(!hasExtention){
 			downloadMode=DownloadMode.DM_HTTP_NoCache;
 		}else{
