@@ -452,7 +452,14 @@ public class UnityToLua : MonoBehaviour
             yield return new WaitForSeconds(m_dictTicks[key].fTime);
             try
             {
-                UnityToLua.CallLua("TickNotify", m_dictTicks[key].nId, m_dictTicks[key].bOnce);
+                try
+                {
+                    UnityToLua.CallLua("TickNotify", m_dictTicks[key].nId, m_dictTicks[key].bOnce);
+                }
+                catch (Exception e) when (m_dictTicks.ContainsKey(key))
+                {
+                    Debug.LogError(e.ToString());
+                }
                 if (m_dictTicks[key].bOnce)
                 {
                     m_dictTicks.Remove(key);
@@ -462,20 +469,8 @@ public class UnityToLua : MonoBehaviour
                     m_dictTicks[key].bExcuted = false;
                 }
             }
-            catch (Exception e)
+            catch
             {
-                if (m_dictTicks.ContainsKey(key))
-                {
-                    Debug.LogError(e.ToString());
-                    if (m_dictTicks[key].bOnce)
-                    {
-                        m_dictTicks.Remove(key);
-                    }
-                    else
-                    {
-                        m_dictTicks[key].bExcuted = false;
-                    }
-                }
             }
         }
     }
