@@ -331,7 +331,7 @@ public class AssetsBundleControl : MonoBehaviour {
 	void Update () {
 		if (requestDownload != null) 
         {
-			float value = (float)((float)downloaded / (float)downloadLength);
+			float value = (float)downloaded / downloadLength;
 			if (progressSlider != null) 
             {
 				progressSlider.value = value;
@@ -793,7 +793,7 @@ public class AssetsBundleControl : MonoBehaviour {
 				downloaded = ldownloaded;
 				downloadLength = ldownloadLength;
 				if (progressSlider != null) {
-					progressSlider.value = (float)(downloaded)/(float)(downloadLength);
+					progressSlider.value = (float)downloaded / downloadLength;
 				}
 			}
 		};
@@ -890,7 +890,7 @@ public class AssetsBundleControl : MonoBehaviour {
 			PlayerPrefs.SetInt(PlayerPrefsKey_DownProg, downloaded);
 			PlayerPrefs.Save ();
 
-			float value = (float)(downloaded)/(float)(downloadLength);
+			float value = (float)downloaded / downloadLength;
 			if (progressSlider != null) {
 				progressSlider.value = value;
 			}

@@ -150,7 +150,7 @@ public class ClientConnect {
             {
                 if (lastData.nowSize >= lastData.bodyData.Length)
                 {
-                    int newSize = (int)Math.Min((long)lastData.bodySize, (long)lastData.bodyData.Length * 2);
+                    int newSize = (int)Math.Min(lastData.bodySize, (long)lastData.bodyData.Length * 2);
                     Array.Resize(ref lastData.bodyData, newSize);
                 }
                 clientSocket.BeginReceive(lastData.bodyData, lastData.nowSize, lastData.bodyData.Length - lastData.nowSize, SocketFlags.None, Receive

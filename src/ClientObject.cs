@@ -6,7 +6,7 @@ public class ClientObject :MonoBehaviour{
     void Awake()
     {
         Application.runInBackground = true;
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;//设置游戏App永不暂停
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;//设置游戏App永不暂停
 
         DontDestroyOnLoad(gameObject);
         if (ClientConnect.Instance == null)//--生成单一实例

@@ -27,7 +27,7 @@ public class SocketSend : MonoBehaviour
         head.header.m_NodeType =System.Convert.ToByte (NODE_TYPE.NODE_TYPE_GS);
         head.header.m_Reserve = 0;
         head.header.m_NodeID = Convert.ToUInt32(nRoomId);
-        head.tag = Convert.ToInt32(nMsg);
+        head.tag = nMsg;
 
         SendPack(head, BuYuLuaProtol.LuaSendData.buffer);
 

@@ -103,7 +103,7 @@ public class UnityToLua : MonoBehaviour
         if (AssetsBundleControl.getWebSg() != null)
         {
             UIDebug.Log("call_OnSetServerList" + AssetsBundleControl.getWebSg());
-            CallLua("OnSetServerList", (object[])AssetsBundleControl.getWebSg());
+            CallLua("OnSetServerList", AssetsBundleControl.getWebSg());
         }
         CallLua("Start");
     }
@@ -176,7 +176,7 @@ public class UnityToLua : MonoBehaviour
         {
             canRefreshServerList = false;
             Debug.Log("call_OnRefreshServerList:" + string.Join(",", AssetsBundleControl.getWebSg()));
-            CallLua("OnRefreshServerList", (object[])AssetsBundleControl.getWebSg());
+            CallLua("OnRefreshServerList", AssetsBundleControl.getWebSg());
         }
 
         if (luaMgr != null && Input.GetKeyUp(KeyCode.Escape))

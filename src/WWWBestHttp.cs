@@ -65,7 +65,7 @@ public sealed class WWWBestHttp : IEnumerator,IDisposable,IEnumerator<HTTPReques
 				this._downloadLength = _downloadLength;
 				_progress=_downloadLength==0?
 					0:
-					(float)_downloaded/(float)_downloadLength;
+					(float)_downloaded/_downloadLength;
 			}
 		};
 
@@ -273,7 +273,7 @@ public sealed class WWWBestHttp : IEnumerator,IDisposable,IEnumerator<HTTPReques
 			PlayerPrefs.Save();
 			_progress=_downloadLength==0?
 				0:
-				(float)_downloaded/(float)_downloadLength;
+				(float)_downloaded/_downloadLength;
 		}
 	}
 
