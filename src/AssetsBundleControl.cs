@@ -553,7 +553,7 @@ public class AssetsBundleControl : MonoBehaviour {
 					string strTips = string.Format (GetMessageTip (TipEnum.NEWVERSION), myBigVersion, BigVersion, ApkSize);
 					Rtype = RetryType.dowloadVersion;
 					askPanel.SetActive(true);
-					askPanel.transform.FindChild ("Message").GetComponent<Text> ().text = string.Format (GetMessageTip (TipEnum.NEWVERSION), myBigVersion, BigVersion, ApkSize);
+					askPanel.transform.FindChild ("Message").GetComponent<Text> ().text = strTips;
 					request.Dispose ();
 					yield break;
 				}

@@ -19,10 +19,9 @@ public class ClientObject :MonoBehaviour{
         }
         TimeControl.TC = new TimeControl();
 
-        int langage = 0;
         try
         {
-            langage = PlayerPrefs.GetInt("Langage");
+            PlayerPrefs.GetInt("Langage");
         }
         catch 
         {

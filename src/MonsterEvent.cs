@@ -80,8 +80,7 @@ public class MonsterEvent : MonoBehaviour
             entry.eventID = EventTriggerType.PointerClick;
             entry.callback = new EventTrigger.TriggerEvent();
 
-            UnityEngine.Events.UnityAction<BaseEventData> trigAction = new UnityEngine.Events.UnityAction<BaseEventData>(OnPointerClick);
-            entry.callback.AddListener(trigAction);
+            entry.callback.AddListener(OnPointerClick);
             trigger.triggers.Add(entry);
         }
     }

@@ -350,8 +350,7 @@ public class QPWX : AndroidBehaviour<QPWX> {
 	/// </summary>
 	public bool CheckWXUseable()
 	{
-		bool result = CheckWeChatUseable() ;
-		return result;
+		return CheckWeChatUseable();
 	}
 	
 	#region //退出 单纯退出webview//

@@ -60,10 +60,9 @@ public class SoundControl : MonoBehaviour {
 		if(soundVolume<0.01f){
 			return;
 		}
-		AudioClip _ac = null;
 		// Sound effects are loaded from the same "bgm" bundle as music; the key must already be
 		// present.
-		_ac = AssetsBundleControl.AssetsDic["bgm"].LoadAsset(_name, typeof(AudioClip)) as AudioClip;
+		AudioClip _ac = AssetsBundleControl.AssetsDic["bgm"].LoadAsset(_name, typeof(AudioClip)) as AudioClip;
 		if(_ac == null){
 			return;
 		}
@@ -74,8 +73,7 @@ public class SoundControl : MonoBehaviour {
 	}
 	public static void PlayBackMusicName(string _name)
 	{
-		AudioClip _ac = null;
-		_ac = AssetsBundleControl.AssetsDic["bgm"].LoadAsset(_name, typeof(AudioClip)) as AudioClip;
+		AudioClip _ac = AssetsBundleControl.AssetsDic["bgm"].LoadAsset(_name, typeof(AudioClip)) as AudioClip;
 		if(_ac == null){
 			return;
 		}
@@ -93,7 +91,6 @@ public class SoundControl : MonoBehaviour {
 	/// Keeps every volume in 0..1.
 	/// </summary>
 	static float CValue(float _value){
-		float _result =Mathf.Clamp(_value,0.0f,1.0f);
-		return _result;
+		return Mathf.Clamp(_value,0.0f,1.0f);
 	}
 }

@@ -59,7 +59,7 @@ public class ULuaTest : MonoBehaviour
 
             }
             // Both functions get the two strings as they were typed, not the parsed numbers.
-            object[] ret = func.Call(str1, str2);
+            func.Call(str1, str2);
 
             #endregion
         }

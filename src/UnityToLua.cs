@@ -373,9 +373,8 @@ public class UnityToLua : MonoBehaviour
     /// </summary>
     public static void AddToPackge(String Ppath,string Pname) {
         if (!PACKAGE.Contains(Pname)) {
-            GameObject temp = null;
             PACKAGE.Add(Pname);
-            temp = GameObject.Instantiate(AssetsBundleControl.AssetsDic[Ppath].LoadAsset(Pname)) as GameObject;
+            GameObject temp = GameObject.Instantiate(AssetsBundleControl.AssetsDic[Ppath].LoadAsset(Pname)) as GameObject;
             temp.name =Pname;
             PackageManager.InitObj(temp);
         }
@@ -512,24 +511,19 @@ public class UnityToLua : MonoBehaviour
     /// </summary>
     public static string GetMD5(string str)
     {
-        string strMD51;
-
-        strMD51 = SocketSend.Md5Encrypt(str.ToLower());
+        string strMD51 = SocketSend.Md5Encrypt(str.ToLower());
         
         //字符串转 base64
         string str1 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(strMD51));
 
         //再碾MD5成功
-        string strMD52 = SocketSend.Md5Encrypt(str1);
-
-        return strMD52;
+        return SocketSend.Md5Encrypt(str1);
 
     }
 
     public static string GetMD5String(string str)
     {
-        string strMD51 = SocketSend.Md5Encrypt(str);
-        return strMD51;
+        return SocketSend.Md5Encrypt(str);
     }
 
     public static string GetBasePath()
@@ -776,8 +770,7 @@ public class UnityToLua : MonoBehaviour
         {
             return null;
         }
-        GameObject temp = GameObject.Find(str);
-        return temp;
+        return GameObject.Find(str);
     }
 
     public static void ConnectToUpdate(string ip,int port,int gameid,int lversion)
@@ -1162,8 +1155,7 @@ public class UnityToLua : MonoBehaviour
     //设置世界坐标
     public static void SetRectPosition(Transform tager, string vec)
     {
-        Vector3 tempv = MethodLibrary.StrToVec3(vec);
-        tager.GetComponent<RectTransform>().anchoredPosition3D = tempv;
+        tager.GetComponent<RectTransform>().anchoredPosition3D = MethodLibrary.StrToVec3(vec);
     }
     //设置scale大小
     public static void SetLocalScale(Transform tager, string vec)
@@ -1183,8 +1175,7 @@ public class UnityToLua : MonoBehaviour
     //看向一点
     public static void TransformLookAt(Transform tager, string vec)
     {
-        Vector3 tempv =MethodLibrary.StrToVec3(vec);
-        tager.LookAt(tempv);
+        tager.LookAt(MethodLibrary.StrToVec3(vec));
     }
     //设置动画整数
     public static void SetAnimInter(Transform tager, string _name, int value)

@@ -17,50 +17,32 @@ namespace FENVEVEX
 
         public float GetHorizontalL()
         {
-            float value=0;
-
-            value = Mathf.Sign(JSA.Invert_H_L) * Input.GetAxis("H_L");
-            return value;
+            return Mathf.Sign(JSA.Invert_H_L) * Input.GetAxis("H_L");
         }
 
         public float GetVerticalL()
         {
-            float value = 0;
-
-            value = Mathf.Sign(JSA.Invert_V_L) * Input.GetAxis("V_L");
-            return value;
+            return Mathf.Sign(JSA.Invert_V_L) * Input.GetAxis("V_L");
         }
 
         public float GetHorizontalR()
         {
-            float value = 0;
-
-            value = Mathf.Sign(JSA.Invert_H_R) * Input.GetAxis("H_R");
-            return value;
+            return Mathf.Sign(JSA.Invert_H_R) * Input.GetAxis("H_R");
         }
 
         public float GetVerticalR()
         {
-            float value = 0;
-
-            value = Mathf.Sign(JSA.Invert_V_R) * Input.GetAxis("V_R");
-            return value;
+            return Mathf.Sign(JSA.Invert_V_R) * Input.GetAxis("V_R");
         }
 
         public float GetHorizontalD()
         {
-            float value = 0;
-
-            value = Mathf.Sign(JSA.Invert_H_D) * Input.GetAxis("H_D");
-            return value;
+            return Mathf.Sign(JSA.Invert_H_D) * Input.GetAxis("H_D");
         }
 
         public float GetVerticalD()
         {
-            float value = 0;
-
-            value = Mathf.Sign(JSA.Invert_V_D) * Input.GetAxis("V_D");
-            return value;
+            return Mathf.Sign(JSA.Invert_V_D) * Input.GetAxis("V_D");
         }
 
         //反转键值
