@@ -102,7 +102,7 @@ public class ClientConnect {
         {
             if(!IsConnected()) return;
             lLen += clientSocket.EndReceive(aResult); //==
-            if (lLen == 4)
+            if (lLen == headData.Length)
             {
                 lLen = 0;
                 int nLen = BitConverter.ToInt32(headData, 0);
@@ -143,7 +143,7 @@ public class ClientConnect {
                     Array.Copy(lastData.bodyData, 0, _data, 0, lastData.bodySize);   
                     SocketReceive.GetDataFromSever(_data); //--处理接收的服务器数据
                 }
-                clientSocket.BeginReceive(headData, 0, 4, SocketFlags.None, RecvHeader, null);  //--接收下一次封包长度
+                clientSocket.BeginReceive(headData, 0, headData.Length, SocketFlags.None, RecvHeader, null);  //--接收下一次封包长度
                 
             }
             else

@@ -286,7 +286,7 @@ public class ConnectUpdate
                 return;
             }
             lLen += received;
-            if (lLen == 2)
+            if (lLen == headData.Length)
             {
                 getHead = true;
                 lLen = 0;

@@ -28,7 +28,7 @@ public class MonsterEvent : MonoBehaviour
 
     void Start()
     {
-        if (m_MonsterType == 7)
+        if (m_MonsterType == (int)MonsterType.Spider)
         {
             lr = GetComponent<LineRenderer>();
             if (lr != null)
@@ -49,7 +49,7 @@ public class MonsterEvent : MonoBehaviour
             {
                 transform.localPosition = Vector3.Lerp(transform.localPosition, targetPosition, m_MoveSpeed * Time.deltaTime);//设置运动
                 //只是蜘蛛鱼附加效果
-                if (m_MonsterType == 7 && lr != null)
+                if (m_MonsterType == (int)MonsterType.Spider && lr != null)
                 {
                     Vector3 v1 = new Vector3(0.0f, Screen.height * 2, -100.0f);
                     Vector3 v2 = new Vector3(0.0f, m_SpiderOffset, -100.0f);
@@ -111,7 +111,7 @@ public class MonsterEvent : MonoBehaviour
             return;
         }
         // 九鱼和十鱼，只有左右两个朝向
-        if (m_MonsterType == 8 || m_MonsterType == 9)
+        if (m_MonsterType == (int)MonsterType.Fly || m_MonsterType == (int)MonsterType.FlyGoblin)
         {
             // 计算方向
             Vector3 vec = point - this.transform.localPosition;
