@@ -7,11 +7,11 @@ using UnityEngine;
 public class SocketSend : MonoBehaviour
 {
     //游厅协议消息
-    public static void SendFrameMessage(int nMsg, int nSeverType, int nServerID)
+    public static void SendFrameMessage(int nMsg, int nServerType, int nServerID)
     {
         HEAD_BASE head = new HEAD_BASE();
         head.nCommand = System.Convert.ToUInt16(nMsg);
-        head.iTargetType = System.Convert.ToByte(nSeverType);
+        head.iTargetType = System.Convert.ToByte(nServerType);
         head.iServerID = System.Convert.ToUInt16(nServerID);
         head.reve = 0;
         head.dwReserve = 0;

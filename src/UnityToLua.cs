@@ -313,9 +313,9 @@ public class UnityToLua : MonoBehaviour
         return null;
     }
     //---------------发送服务器中的游戏部分--------------------------
-    public static void SendFrameMessage(int nMsg, int nSeverType, int nServerID)
+    public static void SendFrameMessage(int nMsg, int nServerType, int nServerID)
     {
-        SocketSend.SendFrameMessage(nMsg, nSeverType, nServerID);
+        SocketSend.SendFrameMessage(nMsg, nServerType, nServerID);
     }
 
     public static void SendGameMessage(int nMsg, int nRoomId)
@@ -324,7 +324,7 @@ public class UnityToLua : MonoBehaviour
     }
 
     //lua调用unity资源加载的入口
-    public static GameObject CreatResouce(String path,String parentpath,String point,String scale,String rotaion,bool worldPositionStays=true)
+    public static GameObject CreatResouce(String path,String parentpath,String point,String scale,String rotation,bool worldPositionStays=true)
     {
         RectTransform tempr = null;
         if (PACKAGE.Contains(path)) {
@@ -356,11 +356,11 @@ public class UnityToLua : MonoBehaviour
             parentsDic[parentpath] = parent == null ? null : parent.transform;
         }
         tempr.transform.SetParent(parentsDic[parentpath], worldPositionStays);
-        // point, scale and rotaion are strings parsed by StrToVec3. The position is applied as an
+        // point, scale and rotation are strings parsed by StrToVec3. The position is applied as an
         // anchored position, not as a world position.
         tempr.anchoredPosition3D = MethodLibrary.StrToVec3(point);
         tempr.transform.localScale =MethodLibrary.StrToVec3(scale);
-        tempr.transform.localEulerAngles = MethodLibrary.StrToVec3(rotaion);
+        tempr.transform.localEulerAngles = MethodLibrary.StrToVec3(rotation);
         tempr.gameObject.SetActive(true);
         return tempr.gameObject;
     }
@@ -1138,13 +1138,13 @@ public class UnityToLua : MonoBehaviour
     /// <summary>
     /// Returns null if the instantiation or the position parsing throws.
     /// </summary>
-    public static GameObject CreatGameObject(GameObject obj, string poit)
+    public static GameObject CreatGameObject(GameObject obj, string point)
     {
         GameObject tempp = null;
         try
         {
             tempp = GameObject.Instantiate<GameObject>(obj);
-            tempp.transform.position =MethodLibrary.StrToVec3(poit);
+            tempp.transform.position =MethodLibrary.StrToVec3(point);
         }
         catch
         {
@@ -1153,44 +1153,44 @@ public class UnityToLua : MonoBehaviour
         return tempp;
     }
     //设置世界坐标
-    public static void SetRectPosition(Transform tager, string vec)
+    public static void SetRectPosition(Transform target, string vec)
     {
-        tager.GetComponent<RectTransform>().anchoredPosition3D = MethodLibrary.StrToVec3(vec);
+        target.GetComponent<RectTransform>().anchoredPosition3D = MethodLibrary.StrToVec3(vec);
     }
     //设置scale大小
-    public static void SetLocalScale(Transform tager, string vec)
+    public static void SetLocalScale(Transform target, string vec)
     {
-        tager.localScale = MethodLibrary.StrToVec3(vec);
+        target.localScale = MethodLibrary.StrToVec3(vec);
     }
     //设置本地坐标
-    public static void SetLocalPosition(Transform tager, string vec)
+    public static void SetLocalPosition(Transform target, string vec)
     {
-        tager.localPosition = MethodLibrary.StrToVec3(vec);
+        target.localPosition = MethodLibrary.StrToVec3(vec);
     }
     //设置旋转
-    public static void SetRotation(Transform tager, Transform from)
+    public static void SetRotation(Transform target, Transform from)
     {
-        tager.rotation = from.rotation;
+        target.rotation = from.rotation;
     }
     //看向一点
-    public static void TransformLookAt(Transform tager, string vec)
+    public static void TransformLookAt(Transform target, string vec)
     {
-        tager.LookAt(MethodLibrary.StrToVec3(vec));
+        target.LookAt(MethodLibrary.StrToVec3(vec));
     }
     //设置动画整数
-    public static void SetAnimInter(Transform tager, string _name, int value)
+    public static void SetAnimInter(Transform target, string _name, int value)
     {
-        tager.GetComponent<Animator>().SetInteger(_name, value);
+        target.GetComponent<Animator>().SetInteger(_name, value);
     }
     //设置动画布尔
-    public static void SetAnimBool(Transform tager, string _name, bool value)
+    public static void SetAnimBool(Transform target, string _name, bool value)
     {
-        tager.GetComponent<Animator>().SetBool(_name, value);
+        target.GetComponent<Animator>().SetBool(_name, value);
     }
     //设置动画Trigger
-    public static void SetAnimTrigger(Transform tager, string _name)
+    public static void SetAnimTrigger(Transform target, string _name)
     {
-        tager.GetComponent<Animator>().SetTrigger(_name);
+        target.GetComponent<Animator>().SetTrigger(_name);
     }
 
 

@@ -3,26 +3,26 @@ using UnityEngine;
 public class Waiting : MonoBehaviour
 {
     public GameObject obj;
-    static GameObject tager;
+    static GameObject target;
 
     void Start()
     {
-        tager = obj;
+        target = obj;
     }
-    public static void WaitStatus(bool T)
+    public static void WaitStatus(bool show)
     {
-        if (T)
+        if (show)
         {
-            if (tager != null)
+            if (target != null)
             {
-                tager.SetActive(true);
+                target.SetActive(true);
             }
         }
         else
         {
-            if (tager != null)
+            if (target != null)
             {
-                tager.SetActive(false);
+                target.SetActive(false);
             }
         }
     }
