@@ -91,7 +91,7 @@ public class AssetsBundleControl : MonoBehaviour {
 	private static int ApkSize = 0;
 	public static int nCurAVersion = 11;
 	private WWW updatewww;
-    private bool 热跟新 = true;
+    private bool hotUpdate = true;
 	public static Config GetCurrentConfig()
 	{
 		int index = ((int)PublishPlatform);
@@ -448,7 +448,7 @@ public class AssetsBundleControl : MonoBehaviour {
 
 	void CheckAssets()
 	{
-		if (热跟新) {
+		if (hotUpdate) {
 			StartCoroutine (DownLoadIniFile ());
 		}
 	}
@@ -1081,7 +1081,7 @@ public class AssetsBundleControl : MonoBehaviour {
 			break;
 		}
 	}
-	void call_back(bool isjump)
+	void JumpOrQuit(bool isjump)
 	{
 		if (isjump == true) {
 			AskUpdate = false;
@@ -1099,20 +1099,20 @@ public class AssetsBundleControl : MonoBehaviour {
 		{
 		case RetryType.dowloadVersion:
 			if (m_isJump_v / 10 >= 1) {
-				call_back (true);
+				JumpOrQuit (true);
 			} else {
-				call_back (false);
+				JumpOrQuit (false);
 			}
 			break;
 		case RetryType.dowloadAssets:
 			if (m_isJump_v % 10 >= 1) {
-				call_back (true);
+				JumpOrQuit (true);
 			} else {
-				call_back (false);
+				JumpOrQuit (false);
 			}
 			break;
 		default:
-			call_back (false);
+			JumpOrQuit (false);
 			break;
 		}
 	}
@@ -1150,9 +1150,9 @@ public class AssetsBundleControl : MonoBehaviour {
 			try {
 				UnPackTag (AssetsDic ["messagetag"]);
 				LuaInterface.LuaFileUtils.Instance.AddSearchBundle(AssetsDic ["luascripts"]);
-				AssetBundle audioAssetBundle = GetAssetBundle ("tolualua");
-				if (audioAssetBundle != null) {
-					LuaInterface.LuaFileUtils.Instance.AddSearchBundle (audioAssetBundle);
+				AssetBundle toluaAssetBundle = GetAssetBundle ("tolualua");
+				if (toluaAssetBundle != null) {
+					LuaInterface.LuaFileUtils.Instance.AddSearchBundle (toluaAssetBundle);
 				}
                 UTL.InitLua ();
 			} catch (Exception e) {

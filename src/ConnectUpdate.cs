@@ -81,9 +81,9 @@ public class ConnectUpdate
         // 监测记录一下
         UnityToLua.monitor.Start(PerfMonitor.FaultID.INFO_VERSION_CHECK,
             string.Format("更新版本校验:连接地址={0}, ", url), string.Empty, 0L);
-        var rareUrl = new Uri(newUrl);
+        var requestUri = new Uri(newUrl);
 
-        var httpRequest = new BestHTTP.HTTPRequest(rareUrl, (req, rsp) =>
+        var httpRequest = new BestHTTP.HTTPRequest(requestUri, (req, rsp) =>
         {
             if (req.State == BestHTTP.HTTPRequestStates.Finished)
             {
@@ -164,18 +164,18 @@ public class ConnectUpdate
     {
         _nGameID = gameid;
         _lPlatform = lplatform;
-        string tagplation = "android";
+        string platformName = "android";
         if (Application.platform == RuntimePlatform.Android)
         {
-            tagplation = "android";
+            platformName = "android";
         }
         else if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            tagplation = "ios";
+            platformName = "ios";
         }
         else if (Application.platform == RuntimePlatform.OSXEditor)
         {
-            tagplation = "ios";
+            platformName = "ios";
         }
         if (string.IsNullOrEmpty(updateWebUrl))
         {
@@ -187,7 +187,7 @@ public class ConnectUpdate
             TimeControl.TC.AddTick(CheckConnect, 5f);
             return;
         }
-        urlWebSG = string.Format("{0}{1}/{2}/{3}/{4}", updateWebUrl, gameid, tagplation, AssetsBundleControl.myBigVersion, AssetsBundleControl.GetCurrentConfig().Market);
+        urlWebSG = string.Format("{0}{1}/{2}/{3}/{4}", updateWebUrl, gameid, platformName, AssetsBundleControl.myBigVersion, AssetsBundleControl.GetCurrentConfig().Market);
         sendHttpGet(urlWebSG);
     }
 

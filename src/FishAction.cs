@@ -106,7 +106,7 @@ public class FishAction : MonoBehaviour, IPointerClickHandler, IPointerDownHandl
     }
 
     // 用于限制所允许的视角旋转
-    private float ClampAngle(float angle, float minAngle, float maxAgnle)
+    private float ClampAngle(float angle, float minAngle, float maxAngle)
     {
         if (angle <= -360)
         {
@@ -116,6 +116,6 @@ public class FishAction : MonoBehaviour, IPointerClickHandler, IPointerDownHandl
         {
             angle -= 360;
         }
-        return Mathf.Clamp(angle, minAngle, maxAgnle);
+        return Mathf.Clamp(angle, minAngle, maxAngle);
     }
 }

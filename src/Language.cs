@@ -85,15 +85,15 @@ public class Language
         TextAsset ta = nowAsset.LoadAsset("Language", typeof(TextAsset)) as TextAsset;
         // The first row is a header and skipped; each other row is "key,value", so a value holding
         // a comma is cut at it, a row without a comma is skipped and a later duplicate key wins.
-        string[] Language = ta.text.Trim().Split("\n"[0]);
-        for (int i = 1; i < Language.Length; i++)
+        string[] rows = ta.text.Trim().Split("\n"[0]);
+        for (int i = 1; i < rows.Length; i++)
         {
-            string[] nowLanguage = Language[i].TrimEnd('\r').Split(',');
-            if (nowLanguage.Length < 2)
+            string[] cells = rows[i].TrimEnd('\r').Split(',');
+            if (cells.Length < 2)
             {
                 continue;
             }
-            languageDic[nowLanguage[0]] = nowLanguage[1];
+            languageDic[cells[0]] = cells[1];
         }
         RefreshNow();
     }

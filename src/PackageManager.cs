@@ -13,7 +13,7 @@ public class PackageManager : MonoBehaviour
     /// <summary>初始化过的模板物体，在需要时从这里复制</summary>
     static List<GameObject> oldSave = new List<GameObject>();
 
-    static int cunt = 1;
+    static int count = 1;
 
     static Transform objparent = null;
 
@@ -70,12 +70,12 @@ public class PackageManager : MonoBehaviour
         }
         if (!oldSave.Contains(_obj))
         {
-            cunt++;
+            count++;
             _obj.transform.SetParent(objparent);
             _obj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
             // Each new template is placed far off screen, 200 units apart on x, e.g. the third is
             // at x 800, y 10000.
-            _obj.transform.localPosition = new Vector3(cunt * 200, 10000, 1);
+            _obj.transform.localPosition = new Vector3(count * 200, 10000, 1);
             PackageItem _item = _obj.AddComponent<PackageItem>();
             _item.objName = _obj.name;
             oldSave.Add(_obj);

@@ -22,12 +22,12 @@ public class SoundControl : MonoBehaviour {
 		string soundvol = PlayerPrefs.GetString(soundSaveName);
 		if(!string.IsNullOrEmpty(soundvol)){
 			Debug.Log("soudVolum="+soundvol);
-			soundVolume = CValue(float.Parse(soundvol));
+			soundVolume = ClampVolume(float.Parse(soundvol));
 		}
 		string musicvol = PlayerPrefs.GetString(musicSaveName);
 		if(!string.IsNullOrEmpty(musicvol)){
 			Debug.Log("musicVolum="+musicvol);
-			musicVolume = CValue(float.Parse(musicvol));
+			musicVolume = ClampVolume(float.Parse(musicvol));
 			SetBackMusicVolume(musicVolume);
 		}
 	}
@@ -69,7 +69,7 @@ public class SoundControl : MonoBehaviour {
 		AudioSource.PlayClipAtPoint(_ac,Vector3.zero,soundVolume);
 	}
 	public static void SetSoundVolume(float _volume){
-		soundVolume = CValue(_volume);
+		soundVolume = ClampVolume(_volume);
 	}
 	public static void PlayBackMusicName(string _name)
 	{
@@ -82,7 +82,7 @@ public class SoundControl : MonoBehaviour {
 		AS.Play();
 	}
 	public static void SetBackMusicVolume(float _num){
-		musicVolume = CValue(_num);
+		musicVolume = ClampVolume(_num);
 		if(AS != null){
 			AS.volume = musicVolume;
 		}
@@ -90,7 +90,7 @@ public class SoundControl : MonoBehaviour {
 	/// <summary>
 	/// Keeps every volume in 0..1.
 	/// </summary>
-	static float CValue(float _value){
+	static float ClampVolume(float _value){
 		return Mathf.Clamp(_value,0.0f,1.0f);
 	}
 }

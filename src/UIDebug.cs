@@ -15,7 +15,7 @@ public class UIDebug : MonoBehaviour {
     /// </summary>
     static bool show = false;
     static bool canGetMes = false;
-    static int numcunt = 0;
+    static int logCount = 0;
     static string logStr = string.Empty;
     static string suffix = string.Empty;
     string fps;
@@ -45,15 +45,15 @@ public class UIDebug : MonoBehaviour {
         if(!canGetMes)return;
         StackTrace trace = new StackTrace(1, true);
         
-        numcunt++;
+        logCount++;
         // Alternates colours between consecutive lines; the counter resets past 1000, keeping it
         // small.
-        if (numcunt % 2 == 0)
+        if (logCount % 2 == 0)
         {
             logStr = DateTime.Now.ToString("HH:mm:ss.fff")+"=><color=#ffff00>" + str + "</color>" + suffix + "\n" + logStr;
-            if (numcunt > 1000)
+            if (logCount > 1000)
             {
-                numcunt = 0;
+                logCount = 0;
             }
         }
         else

@@ -11,21 +11,21 @@ public class UIpoint : MonoBehaviour {
             RT = transform;
         }
         oldpoint = RT.localPosition;
-        bit = Screen.width / (Screen.height * 1.0f);
-        if (bit != 1.5f)
+        aspect = Screen.width / (Screen.height * 1.0f);
+        if (aspect != 1.5f)
         {
-            RT.localPosition = new Vector3(oldpoint.x * (bit / 1.5f), RT.localPosition.y, 0);
+            RT.localPosition = new Vector3(oldpoint.x * (aspect / 1.5f), RT.localPosition.y, 0);
         }
     }
-    float bit;
+    float aspect;
 	// Update is called once per frame
 	void Update () {
         if (isUpdate)
         {
-            bit = Screen.width / (Screen.height * 1.0f);
-            if (bit != 1.5f)
+            aspect = Screen.width / (Screen.height * 1.0f);
+            if (aspect != 1.5f)
             {
-                RT.localPosition = new Vector3(oldpoint.x * (bit / 1.5f), RT.localPosition.y,0);
+                RT.localPosition = new Vector3(oldpoint.x * (aspect / 1.5f), RT.localPosition.y,0);
             }
         }
     }
