@@ -43,7 +43,6 @@ public class ULuaTest : MonoBehaviour
         str2 = GUI.TextField(new Rect(60, 10, 50, 20), str2);
         if (GUI.Button(new Rect(10, 40, 100, 20), "计算"))
         {
-            #region 1
             int i = 0;
             LuaInterface.LuaFunction func;
             // Both fields must parse as integers to pick luaSum; if either fails, luaString gets
@@ -61,7 +60,6 @@ public class ULuaTest : MonoBehaviour
             // Both functions get the two strings as they were typed, not the parsed numbers.
             func.Call(str1, str2);
 
-            #endregion
         }
     }
 }
