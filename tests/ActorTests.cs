@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J11: the game actors in a scene run by frames; hits come as physics sends them, clicks as input does.
+// The game actors in a scene run by frames; hits come as physics sends them, clicks as input does.
 public class ActorTests
 {
     static GameObject Go(string name, float x, float y, float z, Transform parent = null)

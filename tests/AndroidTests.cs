@@ -3,7 +3,7 @@ using LuaInterface;
 using UnityEngine;
 using Xunit;
 
-// J14: the Android bridges, as UnityToLua, JavaInterface and QPWX reach the activity stand-in and its answers reach Lua.
+// The Android bridges, as UnityToLua, JavaInterface and QPWX reach the activity stand-in and its answers reach Lua.
 public class AndroidTests
 {
     // The start scene's objects, with Lua started here instead of by its loader.

@@ -5,7 +5,7 @@ using LuaInterface;
 using UnityEngine;
 using Xunit;
 
-// J15: the iOS bridges, as XcodeSDKManager, PurchaseManager, QPWX and btnWXShare reach the "__Internal" stand-in.
+// The iOS bridges, as XcodeSDKManager, PurchaseManager, QPWX and btnWXShare reach the "__Internal" stand-in.
 public class IosTests
 {
     [DllImport("libInternal.so")]

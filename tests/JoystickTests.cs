@@ -3,7 +3,7 @@ using FENVEVEX;
 using UnityEngine;
 using Xunit;
 
-// J13: the joystick mapping, saved under the application path and read against the keys and axes pressed.
+// The joystick mapping, saved under the application path and read against the keys and axes pressed.
 public class JoystickTests
 {
     [Fact]

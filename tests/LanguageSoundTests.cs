@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J8 language packs read from the APK, J9 sound volumes, clips and options.
+// Language packs read from the APK; sound volumes, clips and options.
 public class LanguageSoundTests
 {
     // A pack as the game builds it: the text table, a font and a picture (size tells the packs apart).

@@ -5,7 +5,7 @@ using LuaInterface;
 using UnityEngine;
 using Xunit;
 
-// J2, J3, J5: what the game's Lua calls on UnityToLua and what UnityToLua calls back.
+// What the game's Lua calls on UnityToLua and what UnityToLua calls back.
 public class LuaApiTests
 {
     static void Lua(string code) { UnityToLua.luaMgr.DoString("local U = UnityToLua " + code); }

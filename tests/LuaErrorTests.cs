@@ -3,7 +3,7 @@ using NLua.Exceptions;
 using UnityEngine;
 using Xunit;
 
-// J2, J3, J5: a C# exception or a wrong argument met by Lua is a Lua error, as in ToLua, and the game goes on.
+// A C# exception or a wrong argument met by Lua is a Lua error, as in ToLua, and the game goes on.
 public class LuaErrorTests
 {
     [Fact]

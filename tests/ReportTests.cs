@@ -9,7 +9,7 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-// J7: fault and timing reports, from PerfMonitor through PerfMonitorManager's signed upload to a server on 127.0.0.1.
+// Fault and timing reports, from PerfMonitor through PerfMonitorManager's signed upload to a server on 127.0.0.1.
 public class ReportTests
 {
     static HttpListener Upload(List<NameValueCollection> got)

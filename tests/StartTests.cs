@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J1: start-up and hot update, as AssetsBundleControl joins the start scene (example/) with the server stand-in.
+// Start-up and hot update, as AssetsBundleControl joins the start scene (example/) with the server stand-in.
 public class StartTests
 {
     static string assets, iniPath;

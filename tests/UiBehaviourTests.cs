@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J12: the small UI behaviours and BMGlyph.
+// The small UI behaviours and BMGlyph.
 public class UiBehaviourTests
 {
     // The "bgm" bundle: the click sound, a blank placeholder.

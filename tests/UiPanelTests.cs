@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J10: the UI panel scene (UIButton -> FENVEVEX.UIManager -> UIPanelControl) and the UIDebug log panel.
+// The UI panel scene (UIButton -> FENVEVEX.UIManager -> UIPanelControl) and the UIDebug log panel.
 public class UiPanelTests
 {
     // The panel prefabs, blank placeholders in a bundle.

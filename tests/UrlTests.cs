@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J4: URL fetch (WWW), download with cache and resume (WWWBestHttp), and the pay post, against a server on 127.0.0.1.
+// URL fetch (WWW), download with cache and resume (WWWBestHttp), and the pay post, against a server on 127.0.0.1.
 public class UrlTests
 {
     static void StartLua()

@@ -4,7 +4,7 @@ using System.Net;
 using UnityEngine;
 using Xunit;
 
-// J16, J17: the web views against pages on 127.0.0.1, and the Lua test scenes.
+// The web views against pages on 127.0.0.1, and the Lua test scenes.
 public class WebViewLuaTestSceneTests
 {
     // /page is 200, any other path 404.
