@@ -345,8 +345,7 @@ public sealed class WWWBestHttp : IEnumerator,IDisposable,IEnumerator<HTTPReques
 	////路径获取
 	private string getDownFileName(string url){
 		int fileNameIndex = url.LastIndexOf ("/") + 1;// 字符串截取
-		string fileName=url.Substring(fileNameIndex,url.Length-fileNameIndex);
-		return fileName;
+		return url.Substring(fileNameIndex,url.Length-fileNameIndex);
 	}
 	private string getDownFilePath(){
 		return MethodLibrary.ApplicationPath ();
